@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Each test starts as a fresh run of the game: the engine reset, the scripts' statics back to
+    /// their first values, and an empty temporary persistentDataPath.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        private static readonly Dictionary<FieldInfo, object> firstStatics = typeof(GameController).Assembly.GetTypes()
+            .Where(t => !t.IsGenericTypeDefinition)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly)
+            .ToDictionary(f => f, f => f.GetValue(null));
+
+        protected readonly string dataPath;
+        protected readonly List<string> errors = new List<string>();
+
+        protected GameTest()
+        {
+            UnityHost.Reset();
+            UnityHost.logToConsole = false;
+            foreach (var f in firstStatics) f.Key.SetValue(null, f.Value);
+            dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dataPath);
+            UnityHost.persistentDataPath = dataPath;
+            Application.logMessageReceived += (msg, stack, type) =>
+            {
+                if (type == LogType.Exception || type == LogType.Error) errors.Add(msg + "\n" + stack);
+            };
+        }
+
+        public void Dispose()
+        {
+            UnityHost.Reset();
+            try { Directory.Delete(dataPath, true); } catch (IOException) { }
+        }
+
+        /// <summary>Wires a serialized field as the Inspector would.</summary>
+        protected static T Set<T>(T target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    f.SetValue(target, value);
+                    return target;
+                }
+            }
+            throw new ArgumentException(target.GetType().Name + " has no field " + field);
+        }
+
+        protected static T Get<T>(object target, string field)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null) return (T)f.GetValue(target);
+            }
+            throw new ArgumentException(target.GetType().Name + " has no field " + field);
+        }
+    }
+}
