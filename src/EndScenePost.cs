@@ -121,7 +121,7 @@ public class EndScenePost : MonoBehaviour
     void AssignLikes(Post post, DialogCtrl dialCtrl)
     {
         // The likes read here are not used; the post animates up to a fixed 100.
-        int likes = int.Parse(post.listPost1[0].commDetiles.likes);
+        string likes = post.listPost1[0].commDetiles.likes;
 
         StartCoroutine(PutLikesIE(goMainPost.GetComponent<PostMain>().pmLikesObj, 100, 0));
         LikeButton script = goMainPost.transform.Find("Likes").GetComponent<LikeButton>();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -43,6 +44,29 @@ namespace Game.Tests
         {
             UnityHost.Reset();
             try { Directory.Delete(dataPath, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// Starts the game as a player does: the main menu, "Start" (and "New game" when a save
+        /// exists), the scene load and the opening, until it hands the game to the player.
+        /// extend adds a test's objects to TheGame before its objects wake.
+        /// </summary>
+        protected static Scenes.GameScene NewGame(Action<Scenes.GameScene> extend = null)
+        {
+            UnityHost.RegisterScene(Scenes.MainMenuIndex, Scenes.MainMenuName, Scenes.BuildMainMenu);
+            UnityHost.RegisterScene(Scenes.TheGameIndex, Scenes.TheGameName, () => Scenes.BuildTheGame(extend ?? (g => { })));
+            UnityHost.LoadScene(Scenes.MainMenuIndex);
+            UnityHost.RunSeconds(3.5f);
+            Scenes.Menu.startButton.onClick.Invoke();
+            UnityHost.Step();
+            if (Scenes.Menu.pageAreYouSure.activeSelf)
+            {
+                Scenes.Menu.newGameButton.onClick.Invoke();
+            }
+            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20), "TheGame did not load");
+            Scenes.GameScene game = Scenes.Game;
+            Assert.True(UnityHost.RunUntil(() => !game.startPosts.enabled && !game.dialogCtrl.typing && game.phone.activeSelf, 60), "the opening did not finish");
+            return game;
         }
 
         /// <summary>Wires a serialized field as the Inspector would.</summary>
