@@ -35,9 +35,9 @@ public class AudioCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// Each step out undoes what entering the previous place applied. From downstairs that gives
-    /// -0.03 - 0.06 + 0.09, so the wind returns to its level, and the coroutine also fades the
-    /// radio.
+    /// Each step out undoes what entering the previous place applied. From downstairs the wind is
+    /// raised by 0.09 (-0.03 upstairs - 0.06 downstairs + 0.09), so it returns to its level, and
+    /// the coroutine also fades the radio.
     /// </summary>
     public void OutSounds()
     {
@@ -63,7 +63,7 @@ public class AudioCtrl : MonoBehaviour
             else if (prevLoc == 4)
             {
                 aWind.enabled = true;
-                StartCoroutine(ChangeWindLevelIE(1f, aWind.volume - 0.09f));
+                StartCoroutine(ChangeWindLevelIE(1f, aWind.volume + 0.09f));
                 aLake.enabled = true;
             }
             prevLoc = 0;

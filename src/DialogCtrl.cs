@@ -392,7 +392,8 @@ public class DialogCtrl : MonoBehaviour
                 CONT.text = "";
                 yield return new WaitForSeconds(0.2f); // pause before comp                  
 
-                while (CONT.text.Length < TXT.Length && typing)
+                // A later reply cancels this one (TypingReplyScript changes) and types instead.
+                while (CONT.text.Length < TXT.Length && typing && TypingReplyScript == SC)
                 {
                     GetComponent<TypingAudio>().enabled = true;
                     CONT.text = CONT.text + TXT[posNow++];
@@ -446,6 +447,12 @@ public class DialogCtrl : MonoBehaviour
 
 
             yield return new WaitForSeconds(0.2f); // pause after comp
+
+            // A cancelled reply leaves the buttons and the typing flag to the reply typing now.
+            if (SC != null && TypingReplyScript != SC)
+            {
+                yield break;
+            }
 
             SetButtonInteractive(B1, B2, B3, true);
 

@@ -88,7 +88,8 @@ public class Door : MonoBehaviour
 
 	public void OpenDoor()
 	{
-		if (!moveDoor)
+		// A pulled door is not pulled again while the player keeps holding and dragging.
+		if (!moveDoor && !pulled)
 		{
 			moveDoor = true;
 			StartCoroutine(OpenDoorIE());

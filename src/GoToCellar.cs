@@ -240,7 +240,9 @@ public class GoToCellar : MonoBehaviour
         // Feeds the final pose into the look scripts so they do not snap the view back to old
         // angles when control returns.
         traPlayer.gameObject.GetComponent<LookX>().newRot = new Vector3(0f, traPlayer.localEulerAngles.y, 0f);
-        traLookX.gameObject.GetComponent<LookY>().rotY = -traLookX.localEulerAngles.x;        
+        // localEulerAngles.x runs 0..360: a pitch above 180 is a look up (a negative angle).
+        float pitch = traLookX.localEulerAngles.x;
+        traLookX.gameObject.GetComponent<LookY>().rotY = pitch > 180f ? 360f - pitch : -pitch;
         StartCoroutine(ControlToPlayerIE());
     }
 

@@ -221,9 +221,6 @@ public class LoadTheGame : MonoBehaviour
         var guac = GameObject.Find("AudioManager");
         var audioCtrl = guac.GetComponent<AudioCtrl>();
 
-        //ground
-        Player.ground = data.ground;
-
         //set timeofday as in saved version
         audioCtrl.SetTimeOfTheDay(data.time);
         if (data.time == 1)
@@ -256,6 +253,9 @@ public class LoadTheGame : MonoBehaviour
         {
             audioCtrl.HouseDownSounds();
         }
+
+        //ground, after the location: SaunaSounds does nothing when the ground is already wood
+        Player.ground = data.ground;
         #endregion
 
         #region Note on the Table

@@ -136,6 +136,8 @@ public class LookActionPost : MonoBehaviour, IPointerEnterHandler, IPointerExitH
             {
                 _postComposite.gameObject.SetActive(true);
             }
+            // A composite just activated runs its Start (which finds the composer) next frame.
+            yield return null;
 
             Player.currentPostComp = _postComposite;
             GameController.gameCtrl.CompositePostViaScript(_postComposite);

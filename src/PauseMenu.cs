@@ -68,6 +68,7 @@ public class PauseMenu : MonoBehaviour
     {
         // Uses realtime because the game may be paused with timeScale at 0.
         yield return new WaitForSecondsRealtime(TIME);
+        AudioOnOff(false);
         SceneManager.LoadScene(0);
     }
 

@@ -26,6 +26,7 @@ public class PostFromLoad : MonoBehaviour
 
     private Texture2D postImage;
     [HideInInspector] public string postText = "";
+    private List<Post.ComL00> postChain;
 
     private int postCreated;
     [HideInInspector] public bool hasPhoto = true;
@@ -67,11 +68,13 @@ public class PostFromLoad : MonoBehaviour
 
         if (mood == 2)
         {
+            postChain = post.listPost2;
             postText = post.listPost2[0].commDetiles.text;
             _dialogCtrl.negPosts++;
         }
         else
         {
+            postChain = post.listPost1;
             postText = post.listPost1[0].commDetiles.text;
             if (mood == 1) _dialogCtrl.posPosts++;
         }
@@ -193,15 +196,15 @@ public class PostFromLoad : MonoBehaviour
     }
 
     /// <summary>
-    /// Walks only the first positive thread, listPost1[0], three reply levels deep, in display
-    /// order: each comment comes before its replies.
+    /// Walks the thread the post's text came from (listPost2[0] for mood 2, else listPost1[0]),
+    /// three reply levels deep, in display order: each comment comes before its replies.
     /// </summary>
     void CreateComments(GameObject PanelCOMMENTS, GameObject PanelMainPOST)
     {
         PanelCOMMENTS.name = "c" + post.pId;
         PanelCOMMENTS.transform.SetParent(_goPanelComm.transform);
 
-        List<Post.ComL00> ComLev00 = post.listPost1;
+        List<Post.ComL00> ComLev00 = postChain;
         for (int i1 = 0; i1 < ComLev00[0].comL01.Count; i1++)
         {
             string commentT = ComLev00[0].comL01[i1].commDetiles.text;

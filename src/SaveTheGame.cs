@@ -259,6 +259,7 @@ public class SaveTheGame : MonoBehaviour
             }
             // add post to be saved
             SaveLoadObjs.UnsavedPostInfo addedPostInfo = new SaveLoadObjs.UnsavedPostInfo();
+            addedPostInfo.goName = GO.name;
             addedPostInfo.place = placeInHierarchy;
             addedPostInfo.mood = MOOD;
             addedPostInfo.imgStatus = IMGstatus;

@@ -31,6 +31,12 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
+        /// <summary>
+        /// Plays the clip each time the source becomes enabled and active, as Unity does. Unity's
+        /// Inspector ticks it by default; here sources are built in code, so it starts off and the
+        /// scene builder ticks it where the scene has it.
+        /// </summary>
+        public bool playOnAwake;
         public float time;
         private bool playing, paused;
 
@@ -47,6 +53,7 @@ namespace UnityEngine
         public void Pause() { if (playing) paused = true; }
         public void UnPause() { paused = false; }
 
+        internal override void OnEngineEnable() { if (playOnAwake) Play(); }
         internal override void OnEngineDisable() { Stop(); }
         internal override void EngineUpdate()
         {

@@ -197,6 +197,8 @@ namespace UnityEngine
         }
         public bool isActiveAndEnabled { get { return _enabled && gameObject != null && gameObject.activeInHierarchy && !destroyed; } }
 
+        /// <summary>Engine components' own reaction to being enabled (e.g. audio set to play on awake starts).</summary>
+        internal virtual void OnEngineEnable() { }
         /// <summary>Engine components' own reaction to being disabled (e.g. audio stops).</summary>
         internal virtual void OnEngineDisable() { }
         /// <summary>Engine components' own work each frame (audio playback, animator time).</summary>

@@ -40,6 +40,22 @@ namespace Game.Tests
             };
         }
 
+        /// <summary>
+        /// A new run of the program on the same persistentDataPath, as when the player quits and
+        /// starts the game again: the engine reset and the statics back to their first values.
+        /// </summary>
+        protected void Restart()
+        {
+            UnityHost.Reset();
+            UnityHost.logToConsole = false;
+            foreach (var f in firstStatics) f.Key.SetValue(null, f.Value);
+            UnityHost.persistentDataPath = dataPath;
+            Application.logMessageReceived += (msg, stack, type) =>
+            {
+                if (type == LogType.Exception || type == LogType.Error) errors.Add(msg + "\n" + stack);
+            };
+        }
+
         public void Dispose()
         {
             UnityHost.Reset();
