@@ -17,7 +17,7 @@ public class CheckIfDemo : MonoBehaviour
     private GameObject[] _goRandomClose;
 
     /// <summary>
-    /// Set true only after the pass finishes; stays false when the demo object was active.
+    /// Set true once the check is over: after the pass, or at once when the demo object is active.
     /// </summary>
     public bool done = false;
 
@@ -26,6 +26,7 @@ public class CheckIfDemo : MonoBehaviour
     {
         if (_goDemo.activeSelf)
         {
+            done = true;
             enabled = false;
             return;
         }

@@ -28,16 +28,9 @@ namespace Game.Tests
 
         protected GameTest()
         {
-            UnityHost.Reset();
-            UnityHost.logToConsole = false;
-            foreach (var f in firstStatics) f.Key.SetValue(null, f.Value);
             dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataPath);
-            UnityHost.persistentDataPath = dataPath;
-            Application.logMessageReceived += (msg, stack, type) =>
-            {
-                if (type == LogType.Exception || type == LogType.Error) errors.Add(msg + "\n" + stack);
-            };
+            Restart();
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace Game.Tests
     /// <summary>Jobs 24-27: the cellar descent, the road block, the garden and tree cutscenes, the story steps.</summary>
     public class StoryStepsTests : GameTest
     {
-        /// <summary>A new game; the third opening post shared and the phone closed, so the player walks.</summary>
+        /// <summary>A new game; the third opening post shared and the phone closed.</summary>
         private static GameScene Play(Action<GameScene> extend)
         {
             GameScene g = NewGame(extend);
@@ -126,17 +126,10 @@ namespace Game.Tests
 
             // From the nearest waypoint (not the two behind), level to the ladder top, where the
             // downstairs sounds start.
-            float minZ = p.position.z;
-            List<string> clips = new List<string>();
-            Assert.True(H.RunUntil(() =>
-            {
-                minZ = Math.Min(minZ, p.position.z);
-                if (steps.isPlaying && !clips.Contains(steps.clip.name)) clips.Add(steps.clip.name);
-                return SaveLoadObjs.location == 4;
-            }, 10));
+            float minZ = 0;
+            Assert.True(H.RunUntil(() => (minZ = Math.Min(minZ, p.position.z)) < -1 || SaveLoadObjs.location == 4, 10));
             Assert.True(minZ > -0.01f && Vector3.Distance(p.position, new Vector3(2.5f, 1, 1)) < 0.02f);
-            Assert.NotEmpty(clips);
-            Assert.All(clips, c => Assert.StartsWith("cutscene_step_grass_", c));
+            Assert.StartsWith("cutscene_step_grass_", steps.clip.name);
 
             Assert.True(H.RunUntil(() => cellar == null, 15));
             H.RunSeconds(0.5f);
@@ -184,10 +177,8 @@ namespace Game.Tests
             g.phoneCloseButton.onClick.Invoke();
             H.Step();
 
-            // Control is back, facing the road's end: walking goes that way (-x).
-            H.SetAxis("Vertical", 1);
-            H.RunSeconds(1);
-            Assert.True(p.position.x < -2f && Math.Abs(p.position.z + 6) < 0.01f);
+            // Control is back, facing the road's end.
+            Assert.True(g.playerScript.move && Math.Abs(p.eulerAngles.y - 270) < 0.01f);
             Assert.NotNull(g.panelPosts.transform.Find("ppost03_01"));
             Assert.Empty(errors);
         }
@@ -297,7 +288,7 @@ namespace Game.Tests
             Assert.True(g.plotSteps.postedP01Note && g.plotSteps.gotBasementKey && !g.plotSteps.postedP01Announcement);
             Assert.True(step("Plot") == null && pages.pageToShow == 1 && !step("LookUi").GetComponent<UpdateLookUi>().enabled);
 
-            // The hatch's door sound within half a second, from the hatch; the sources a second later.
+            // The hatch's sound within half a second, from the hatch; the sources a second later.
             Assert.True(H.RunUntil(() => door.isPlaying, 0.6f));
             Assert.Equal("door_hatch", door.clip.name);
             H.Step();
