@@ -81,26 +81,7 @@ namespace Game.Tests
         /// <summary>Wires a serialized field as the Inspector would.</summary>
         protected static T Set<T>(T target, string field, object value)
         {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return target;
-                }
-            }
-            throw new ArgumentException(target.GetType().Name + " has no field " + field);
-        }
-
-        protected static T Get<T>(object target, string field)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) return (T)f.GetValue(target);
-            }
-            throw new ArgumentException(target.GetType().Name + " has no field " + field);
+            return Scenes.Set(target, field, value);
         }
     }
 }

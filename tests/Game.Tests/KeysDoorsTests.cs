@@ -28,11 +28,7 @@ namespace Game.Tests
         {
             GameObject go = Scenes.Child(parent, name);
             go.transform.position = at;
-            go.tag = tag;
-            go.layer = LayerMask.NameToLayer("PlayerRaycast");
-            BoxCollider box = go.AddComponent<BoxCollider>();
-            box.size = new Vector3(0.5f, 0.5f, 0.1f);
-            box.enabled = enabled;
+            Scenes.Aimable(go, tag, enabled).size = new Vector3(0.5f, 0.5f, 0.1f);
             return go;
         }
 
