@@ -132,10 +132,10 @@ public class EndScene : MonoBehaviour
             tCam.rotation = Quaternion.Lerp(fromRot, toRot, t);
 
             // The step is per frame, not per second, so it takes 500 frames no matter the frame
-            // rate. The loop ends only when x and z match exactly, which happens once t reaches 1
-            // at the latest.
+            // rate. The loop ends once t passes 1, with the player at the goal's x and z to float
+            // precision (Lerp need not land on them exactly, so they are not compared).
             t += 0.002f;
-            if (tP.position.x == tGoal.position.x && tP.position.z == tGoal.position.z)
+            if (t > 1)
             {
                 anim = false;
             }
