@@ -146,7 +146,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
+    public enum TextureFormat { ARGB32 = 5 }
 
     public class Texture : Object
     {

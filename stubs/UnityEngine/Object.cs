@@ -77,8 +77,6 @@ namespace UnityEngine
             UnityHost.RefreshActive(this);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public T AddComponent<T>() where T : Component, new()
         {
             if (typeof(T) == typeof(RectTransform) || typeof(T) == typeof(Transform))
@@ -120,6 +118,7 @@ namespace UnityEngine
             }
             return default(T);
         }
+
         public T GetComponentInChildren<T>()
         {
             T c = GetComponent<T>();
@@ -177,7 +176,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public bool CompareTag(string t) { return gameObject.tag == t; }
     }
 
     public class Behaviour : Component
@@ -221,7 +219,6 @@ namespace UnityEngine
             co.Advance();
             return co;
         }
-        public void StopAllCoroutines() { coroutines.Clear(); }
     }
 
     public class ScriptableObject : Object

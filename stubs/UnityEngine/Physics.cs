@@ -91,8 +91,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public float distance { get; internal set; }
-        public Vector3 point { get; internal set; }
     }
 
     public class Physics
@@ -108,7 +106,7 @@ namespace UnityEngine
                 if (d >= 0 && d < best)
                 {
                     best = d;
-                    hitInfo = new RaycastHit { collider = box, distance = d, point = ray.origin + ray.direction * d };
+                    hitInfo = new RaycastHit { collider = box };
                 }
             }
             return hitInfo.collider != null;

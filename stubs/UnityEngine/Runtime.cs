@@ -33,16 +33,13 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        A = 97, D = 100, E = 101, S = 115, W = 119
+        None = 0, Tab = 9, Escape = 27
     }
 
     public static class Input
     {
         public static Vector3 mousePosition { get; internal set; }
-        public static bool GetKey(KeyCode key) { return UnityHost.keysHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return UnityHost.keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return UnityHost.keysUp.Contains(key); }
         public static bool GetMouseButton(int button) { return UnityHost.mouseHeld[button]; }
         public static bool GetMouseButtonDown(int button) { return UnityHost.mouseDown[button]; }
         public static bool GetMouseButtonUp(int button) { return UnityHost.mouseUp[button]; }
@@ -75,12 +72,11 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Application.Log(message?.ToString() ?? "Null", "", LogType.Log); }
-        public static void LogWarning(object message) { Application.Log(message?.ToString() ?? "Null", "", LogType.Warning); }
         public static void LogError(object message) { Application.Log(message?.ToString() ?? "Null", Environment.StackTrace, LogType.Error); }
         public static void LogException(Exception e) { Application.Log(e.GetType().Name + ": " + e.Message, e.StackTrace, LogType.Exception); }
     }
 
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+    public enum CursorLockMode { None = 0, Locked = 1 }
 
     public static class Cursor
     {
@@ -98,7 +94,6 @@ namespace UnityEngine
     {
         private static System.Random rng = new System.Random(1);
         internal static void Reset() { rng = new System.Random(1); }
-        public static float value { get { return (float)rng.NextDouble(); } }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
     }
