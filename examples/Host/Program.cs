@@ -10,18 +10,12 @@ UnityHost.LoadScene(Scenes.MainMenuIndex);
 UnityHost.RunSeconds(3.5f);
 
 System.Console.WriteLine("[host] clicking Start");
-Scenes.Menu.startButton.onClick.Invoke();
-UnityHost.Step();
-if (Scenes.Menu.pageAreYouSure.activeSelf)
-{
-    System.Console.WriteLine("[host] a save exists: clicking New game");
-    Scenes.Menu.newGameButton.onClick.Invoke();
-}
+Scenes.ClickStart();
 
 UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName || UnityHost.quitRequested, 20);
 System.Console.WriteLine("[host] scene loaded: " + UnityHost.sceneName);
 Scenes.GameScene game = Scenes.Game;
-bool handedOver = UnityHost.RunUntil(() => !game.startPosts.enabled && !game.dialogCtrl.typing && game.phone.activeSelf, 60);
+bool handedOver = UnityHost.RunUntil(() => game.OpeningHandedOver, 60);
 
 System.Console.WriteLine("[host] feed: " + game.panelPosts.transform.childCount + " children; composer text: \""
     + game.composerText01.text + "\"");

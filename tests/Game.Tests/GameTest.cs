@@ -63,18 +63,13 @@ namespace Game.Tests
         protected static Scenes.GameScene NewGame(Action<Scenes.GameScene> extend = null)
         {
             UnityHost.RegisterScene(Scenes.MainMenuIndex, Scenes.MainMenuName, Scenes.BuildMainMenu);
-            UnityHost.RegisterScene(Scenes.TheGameIndex, Scenes.TheGameName, () => Scenes.BuildTheGame(extend ?? (g => { })));
+            UnityHost.RegisterScene(Scenes.TheGameIndex, Scenes.TheGameName, () => Scenes.BuildTheGame(extend));
             UnityHost.LoadScene(Scenes.MainMenuIndex);
             UnityHost.RunSeconds(3.5f);
-            Scenes.Menu.startButton.onClick.Invoke();
-            UnityHost.Step();
-            if (Scenes.Menu.pageAreYouSure.activeSelf)
-            {
-                Scenes.Menu.newGameButton.onClick.Invoke();
-            }
+            Scenes.ClickStart();
             Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20), "TheGame did not load");
             Scenes.GameScene game = Scenes.Game;
-            Assert.True(UnityHost.RunUntil(() => !game.startPosts.enabled && !game.dialogCtrl.typing && game.phone.activeSelf, 60), "the opening did not finish");
+            Assert.True(UnityHost.RunUntil(() => game.OpeningHandedOver, 60), "the opening did not finish");
             return game;
         }
 

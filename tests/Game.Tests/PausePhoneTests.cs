@@ -142,7 +142,7 @@ namespace Game.Tests
             Scenes.Menu.startButton.onClick.Invoke();
             Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20), "TheGame did not load");
             Scenes.GameScene g2 = Scenes.Game;
-            Assert.True(UnityHost.RunUntil(() => !g2.startPosts.enabled && !g2.dialogCtrl.typing && g2.phone.activeSelf, 60), "the next game's opening did not finish");
+            Assert.True(UnityHost.RunUntil(() => g2.OpeningHandedOver, 60), "the next game's opening did not finish");
             Assert.False(AudioListener.pause);
             Assert.Empty(errors);
         }
