@@ -246,15 +246,12 @@ namespace UnityEngine
             stack.Push(routine);
         }
 
-        internal bool WaitsForEndOfFrame { get { return waitFor is WaitForEndOfFrame; } }
-
         internal bool Ready(bool endOfFrame)
         {
             if (waitFor is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame) return false;
             if (waitFor == null) return Time.frameCount > yieldFrame;
             if (waitFor is WaitForSeconds) return Time.time >= waitUntil;
-            if (waitFor is CustomYieldInstruction cy) return !cy.keepWaiting;
             if (waitFor is AsyncOperation op) return op.isDone;
             if (waitFor is Coroutine c) return c.finished;
             return Time.frameCount > yieldFrame;
