@@ -46,11 +46,15 @@ public class StartFade : MonoBehaviour
         GameController.gameCtrl.LockTheCamera();
         GameController.gameCtrl.noPause = true;
         _pointer.SetActive(false);
+        // An ending silences notifications; every game begun, new or loaded, has them again.
+        DialogCtrl.playSound = true;
         StartCoroutine(FadeInOutLoadInfo());
         if (!LoadOrNewGame.LoadGame)
         {
-            // A new game has nothing to load, so it is marked loaded at once.
+            // A new game has nothing to load, so it is marked loaded at once, and counts its posts
+            // from none (a load sets the count from its save).
             LoadTheGame.loaded = true;
+            SaveLoadObjs.totalPosts = 0;
             StartCoroutine(NewGameStartIE());
         }
         else

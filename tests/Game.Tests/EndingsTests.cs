@@ -185,6 +185,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ANewGameAfterAnEndingPlaysItsNotificationSound()
+        {
+            DiaryToMainMenu(Play(false), "Negative");
+            UnityHost.RunSeconds(3.5f);
+            Scenes.ClickStart();
+            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20));
+            Scenes.GameScene g = Scenes.Game;
+            Assert.True(UnityHost.RunUntil(() => g.notificationSound.isPlaying, 60), "no notification sound");
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void DemoKeepsItsPostsAndTheEndOfTheRoadTakesThePlayerBackToTheStart()
         {
             GameObject kept = null, hidden = null;

@@ -204,6 +204,49 @@ namespace Game.Tests
             Assert.Empty(errors);
         }
 
+        /// <summary>Closes the phone, pauses and takes the pause menu's "Main menu".</summary>
+        private static void PauseToMainMenu(Scenes.GameScene g)
+        {
+            g.phoneCloseButton.onClick.Invoke();
+            UnityHost.Step();
+            UnityHost.Press(KeyCode.Escape);
+            g.pauseMenuPanel.transform.Find("MainButtons/Button_MainMenu").GetComponent<Button>().onClick.Invoke();
+            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.MainMenuName, 3));
+            UnityHost.RunSeconds(3.5f);
+        }
+
+        [Fact]
+        public void ASecondNewGameInOneRunSavesAndLoadsOnlyItsOwnPosts()
+        {
+            Scenes.GameScene g = NewGame(World);
+            g.shareButton.onClick.Invoke();
+            Assert.True(UnityHost.RunUntil(() => g.startPost03 == null, 5));
+            PauseToMainMenu(g);
+
+            Scenes.ClickStart();
+            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20));
+            g = Scenes.Game;
+            Assert.True(UnityHost.RunUntil(() => g.OpeningHandedOver, 60));
+            g.shareButton.onClick.Invoke();
+            Assert.True(UnityHost.RunUntil(() => g.startPost03 == null, 5));
+            g.phoneCloseButton.onClick.Invoke();
+            UnityHost.SetAxis("Vertical", 1);
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("SavePoint") == null, 15));
+            UnityHost.SetAxis("Vertical", 0);
+            Assert.Equal(3, SaveSystem.LoadGeneral().postedPosts);
+            PauseToMainMenu(g);
+
+            Scenes.Menu.loadButton.onClick.Invoke();
+            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20));
+            g = Scenes.Game;
+            Assert.True(UnityHost.RunUntil(() => LoadTheGame.loaded && !g.startFade.enabled, 30), "the load did not finish");
+            Transform feed = g.panelPosts.transform;
+            Assert.Equal(new[] { "Space", "ppost00_03", "ppost00_02", "ppost00_01" },
+                Enumerable.Range(0, feed.childCount).Select(i => feed.GetChild(i).name));
+            Assert.NotNull(g.panelPostComm.transform.Find("cpost00_03"));
+            Assert.Empty(errors);
+        }
+
         [Fact]
         public void ASecondSaveNumbersItsPostsOnAndWritesEachPostOnce()
         {
