@@ -162,6 +162,7 @@ public class LookActionPost : MonoBehaviour, IPointerEnterHandler, IPointerExitH
                 }
                 else
                 {
+                    checkNull.AddToActsDone();
                     Debug.Log("Destroy :: " + gameObject);
                     Destroy(gameObject);
                 }

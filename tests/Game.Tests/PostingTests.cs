@@ -307,6 +307,14 @@ namespace Game.Tests
             g.phoneCloseButton.onClick.Invoke();
             Assert.True(UnityHost.RunUntil(() => postButton == null, 2));
             Assert.True(page.activeSelf);
+            // The post was the page's act: its X shows, stays with a further act, and hands control back.
+            Button close = g.lookPanel.transform.Find("Button_Close").GetComponent<Button>();
+            Assert.True(close.gameObject.activeSelf);
+            page.GetComponent<CheckWhenToShowX>().AddToActsDone();
+            Assert.True(close.gameObject.activeSelf);
+            close.onClick.Invoke();
+            Assert.False(g.lookPanel.activeSelf || page.activeSelf);
+            Assert.True(Player.canInterract && g.lookX.enabled);
             Assert.Empty(errors);
         }
     }
