@@ -98,18 +98,21 @@ public class AudioCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// This keys on ground type rather than location, so re-entering on wood does not stack
-    /// InSounds.
+    /// Keyed on ground type, so coming back from the stones puts the wood steps and the lake
+    /// loudness back; the location, reverb and InSounds apply only when coming from another place.
     /// </summary>
     public void SaunaSounds()
     {
         if (Player.ground != 1)
         {
             StepsWood();
-            prevLoc = SaveLoadObjs.location;
-            SaveLoadObjs.location = 3;
-            rzSauna.SetActive(true);
-            InSounds();
+            if (SaveLoadObjs.location != 3)
+            {
+                prevLoc = SaveLoadObjs.location;
+                SaveLoadObjs.location = 3;
+                rzSauna.SetActive(true);
+                InSounds();
+            }
             lakeAudio.LakeSoundLoudness(1);
         }
     }

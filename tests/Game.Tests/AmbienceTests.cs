@@ -68,7 +68,6 @@ namespace Game.Tests
             Area(areas, "wc_Shed", new Vector3(4.5f, 1, 0), alongX);
             Area(areas, "outside", new Vector3(0, 1, 30), alongZ);
             Area(areas, "sauna", new Vector3(0, 1, 32), alongZ);
-            Area(areas, "onWood", new Vector3(0, 1, 34), alongZ);
             Area(areas, "saunaRock", new Vector3(0, 1, 36), alongZ);
         }
 
@@ -146,8 +145,15 @@ namespace Game.Tests
             Assert.True(steps.volume >= 0.6f);
             Assert.Equal(0f, lake.volume);
 
-            // Back over the wooden floor and out of the sauna.
-            Walk("Vertical", -1, 4f);
+            // Back into the sauna's area: wooden steps and its lake loudness again, the ambience
+            // lowered once only; then out of the sauna.
+            UnityHost.SetAxis("Vertical", -1);
+            Assert.True(UnityHost.RunUntil(() => Player.ground == 1, 3));
+            Walk("Vertical", 0, 0);
+            inside(3, "rzSauna");
+            Assert.Equal(0.15f, footsteps.volume);
+            Assert.Equal(lakeLevel(0.02f), lake.volume, 3);
+            Walk("Vertical", -1, 2f);
             outside();
             Assert.Equal(lakeLevel(0.007f), lake.volume, 3);
             Assert.Empty(errors);
