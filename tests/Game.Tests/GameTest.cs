@@ -66,6 +66,12 @@ namespace Game.Tests
             UnityHost.RegisterScene(Scenes.TheGameIndex, Scenes.TheGameName, () => Scenes.BuildTheGame(extend));
             UnityHost.LoadScene(Scenes.MainMenuIndex);
             UnityHost.RunSeconds(3.5f);
+            return StartFromMenu();
+        }
+
+        /// <summary>"Start" on the main menu that is up, the scene load and the opening, until it hands the game over.</summary>
+        protected static Scenes.GameScene StartFromMenu()
+        {
             Scenes.ClickStart();
             Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20), "TheGame did not load");
             Scenes.GameScene game = Scenes.Game;

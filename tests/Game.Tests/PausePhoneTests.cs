@@ -139,10 +139,7 @@ namespace Game.Tests
             Assert.True(Scenes.Menu.nixPlaying.isPlaying);
 
             // The next game starts from this menu with its sound on.
-            Scenes.Menu.startButton.onClick.Invoke();
-            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20), "TheGame did not load");
-            Scenes.GameScene g2 = Scenes.Game;
-            Assert.True(UnityHost.RunUntil(() => g2.OpeningHandedOver, 60), "the next game's opening did not finish");
+            StartFromMenu();
             Assert.False(AudioListener.pause);
             Assert.Empty(errors);
         }

@@ -149,10 +149,7 @@ namespace Game.Tests
             UnityHost.RegisterScene(Scenes.TheGameIndex, Scenes.TheGameName, () => Scenes.BuildTheGame(World));
             UnityHost.LoadScene(Scenes.MainMenuIndex);
             UnityHost.RunSeconds(3.5f);
-            Scenes.Menu.loadButton.onClick.Invoke();
-            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20));
-            g = Scenes.Game;
-            Assert.True(UnityHost.RunUntil(() => LoadTheGame.loaded && !g.startFade.enabled, 30), "the load did not finish");
+            g = LoadFromMenu();
             slo = g.saveLoadObjs;
             Assert.Equal(lists, new[] { slo.postWithUnseenComms.ToArray(), slo.unseenComm.ToArray(), slo.notComComm.ToArray(), slo.notSentAnswers.ToArray() });
             // Standing in the save point, the loaded game saves again meanwhile.
@@ -204,6 +201,16 @@ namespace Game.Tests
             Assert.Empty(errors);
         }
 
+        /// <summary>"Load" on the main menu that is up, the scene load, until the load has finished.</summary>
+        private static Scenes.GameScene LoadFromMenu()
+        {
+            Scenes.Menu.loadButton.onClick.Invoke();
+            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20));
+            Scenes.GameScene g = Scenes.Game;
+            Assert.True(UnityHost.RunUntil(() => LoadTheGame.loaded && !g.startFade.enabled, 30), "the load did not finish");
+            return g;
+        }
+
         /// <summary>Closes the phone, pauses and takes the pause menu's "Main menu".</summary>
         private static void PauseToMainMenu(Scenes.GameScene g)
         {
@@ -223,10 +230,7 @@ namespace Game.Tests
             Assert.True(UnityHost.RunUntil(() => g.startPost03 == null, 5));
             PauseToMainMenu(g);
 
-            Scenes.ClickStart();
-            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20));
-            g = Scenes.Game;
-            Assert.True(UnityHost.RunUntil(() => g.OpeningHandedOver, 60));
+            g = StartFromMenu();
             g.shareButton.onClick.Invoke();
             Assert.True(UnityHost.RunUntil(() => g.startPost03 == null, 5));
             g.phoneCloseButton.onClick.Invoke();
@@ -236,10 +240,7 @@ namespace Game.Tests
             Assert.Equal(3, SaveSystem.LoadGeneral().postedPosts);
             PauseToMainMenu(g);
 
-            Scenes.Menu.loadButton.onClick.Invoke();
-            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20));
-            g = Scenes.Game;
-            Assert.True(UnityHost.RunUntil(() => LoadTheGame.loaded && !g.startFade.enabled, 30), "the load did not finish");
+            g = LoadFromMenu();
             Transform feed = g.panelPosts.transform;
             Assert.Equal(new[] { "Space", "ppost00_03", "ppost00_02", "ppost00_01" },
                 Enumerable.Range(0, feed.childCount).Select(i => feed.GetChild(i).name));
