@@ -46,15 +46,20 @@ public class StartFade : MonoBehaviour
         GameController.gameCtrl.LockTheCamera();
         GameController.gameCtrl.noPause = true;
         _pointer.SetActive(false);
-        // An ending silences notifications; every game begun, new or loaded, has them again.
+        // An ending silences notifications; every game begun, new or loaded, has them again, and
+        // begins outside on grass (a load then applies its save's place).
         DialogCtrl.playSound = true;
+        SaveLoadObjs.location = 0;
+        Player.ground = 0;
         StartCoroutine(FadeInOutLoadInfo());
         if (!LoadOrNewGame.LoadGame)
         {
-            // A new game has nothing to load, so it is marked loaded at once, and counts its posts
-            // from none (a load sets the count from its save).
+            // A new game has nothing to load, so it is marked loaded at once, counts its posts from
+            // none and begins at day with the radio on (a load sets these from its save).
             LoadTheGame.loaded = true;
             SaveLoadObjs.totalPosts = 0;
+            SaveLoadObjs.time = 0;
+            Radio.on = true;
             StartCoroutine(NewGameStartIE());
         }
         else

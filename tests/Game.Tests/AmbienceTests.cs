@@ -14,7 +14,12 @@ namespace Game.Tests
         /// <summary>A new game through the opening, the third post shared and the phone closed.</summary>
         private static Scenes.GameScene Play(Action<Scenes.GameScene> extend)
         {
-            Scenes.GameScene g = NewGame(extend);
+            return Play(NewGame(extend));
+        }
+
+        /// <summary>The third post of a game begun shared and the phone closed.</summary>
+        private static Scenes.GameScene Play(Scenes.GameScene g)
+        {
             g.shareButton.onClick.Invoke();
             Assert.True(UnityHost.RunUntil(() => g.panelPostFeed.activeSelf && !g.panelPostComp.activeSelf, 10));
             g.phoneCloseButton.onClick.Invoke();
@@ -156,6 +161,63 @@ namespace Game.Tests
             Walk("Vertical", -1, 2f);
             outside();
             Assert.Equal(lakeLevel(0.007f), lake.volume, 3);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void AGameBegunAfterLeavingOneStartsOutsideAtDayWithTheRadioOnAndALoadAppliesItsPlace()
+        {
+            Action<Scenes.GameScene> world = s =>
+            {
+                Areas(s);
+                // A save point upstairs.
+                GameObject savePoint = TriggerBox(Scenes.Root(s.roots, "Saves", false), "SavePoint", new Vector3(-4.5f, 1, 0), new Vector3(1, 2, 4));
+                savePoint.AddComponent<Trigger>();
+                savePoint.AddComponent<FirstSave>();
+                savePoint.AddComponent<SaveProgress>().enabled = false;
+            };
+            // The first game: the radio off, evening, upstairs (saved there), then left.
+            Scenes.GameScene g = Play(world);
+            g.radio.TurnOnOff();
+            Assert.True(UnityHost.RunUntil(() => g.radio.canPress, 2));
+            g.audioCtrl.SetTimeOfTheDay(1);
+            g.skydomeCtrl.Sky21();
+            Walk("Horizontal", -1, 2.8f);
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("SavePoint") == null, 5));
+            PauseToMainMenu(g);
+
+            // The second: the radio plays and one press turns it off.
+            g = Play(StartFromMenu());
+            AudioSource wind = Ambience<AudioSource>(g, "Wind");
+            NatureSounds2D nature2D = Ambience<NatureSounds2D>(g, "NatureSounds2D");
+            Assert.True(g.radio.audisS.isPlaying);
+            g.radio.TurnOnOff();
+            Assert.True(UnityHost.RunUntil(() => g.radio.canPress, 2));
+            Assert.False(Radio.on);
+            Assert.False(g.radio.audisS.isPlaying);
+            // Grass steps first; upstairs (saved there), out and up again: the ambience as in a first game.
+            AudioSource steps = g.player.GetComponent<AudioSource>();
+            UnityHost.SetAxis("Horizontal", -1);
+            Assert.True(UnityHost.RunUntil(() => steps.isPlaying, 1));
+            Assert.StartsWith("step_grass", steps.clip.name);
+            Walk("Horizontal", -1, 2.5f);
+            Assert.Equal(0.27f, wind.volume, 3);
+            Assert.Equal(240f, nature2D.timeMax);
+            Assert.True(UnityHost.RunUntil(() => GameObject.Find("SavePoint") == null, 5));
+            Walk("Horizontal", 1, 2.8f);
+            Assert.Equal(0.3f, wind.volume, 3);
+            Assert.Equal(180f, nature2D.timeMax);
+            Walk("Horizontal", -1, 2.8f);
+            PauseToMainMenu(g);
+
+            // Its save loads at day, upstairs with the upstairs sounds.
+            g = LoadFromMenu();
+            Assert.Equal(19, g.skydomeCtrl.timeOfTheDay);
+            Assert.Equal(0, SaveLoadObjs.time);
+            Assert.Equal(1, SaveLoadObjs.location);
+            Assert.True(g.audioManager.transform.Find("ReverbZones/rzUpstairs").gameObject.activeSelf);
+            Assert.Equal(0.27f, Ambience<AudioSource>(g, "Wind").volume, 3);
+            Assert.Equal(0.3f, Ambience<AudioSource>(g, "ClockUpstairs").volume);
             Assert.Empty(errors);
         }
 

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using Host;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -77,6 +78,27 @@ namespace Game.Tests
             Scenes.GameScene game = Scenes.Game;
             Assert.True(UnityHost.RunUntil(() => game.OpeningHandedOver, 60), "the opening did not finish");
             return game;
+        }
+
+        /// <summary>"Load" on the main menu that is up, the scene load, until the load has finished.</summary>
+        protected static Scenes.GameScene LoadFromMenu()
+        {
+            Scenes.Menu.loadButton.onClick.Invoke();
+            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20));
+            Scenes.GameScene g = Scenes.Game;
+            Assert.True(UnityHost.RunUntil(() => LoadTheGame.loaded && !g.startFade.enabled, 30), "the load did not finish");
+            return g;
+        }
+
+        /// <summary>Closes the phone, pauses and takes the pause menu's "Main menu".</summary>
+        protected static void PauseToMainMenu(Scenes.GameScene g)
+        {
+            g.phoneCloseButton.onClick.Invoke();
+            UnityHost.Step();
+            UnityHost.Press(KeyCode.Escape);
+            g.pauseMenuPanel.transform.Find("MainButtons/Button_MainMenu").GetComponent<Button>().onClick.Invoke();
+            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.MainMenuName, 3));
+            UnityHost.RunSeconds(3.5f);
         }
 
         /// <summary>Wires a serialized field as the Inspector would.</summary>

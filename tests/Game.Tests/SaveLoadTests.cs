@@ -201,27 +201,6 @@ namespace Game.Tests
             Assert.Empty(errors);
         }
 
-        /// <summary>"Load" on the main menu that is up, the scene load, until the load has finished.</summary>
-        private static Scenes.GameScene LoadFromMenu()
-        {
-            Scenes.Menu.loadButton.onClick.Invoke();
-            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.TheGameName, 20));
-            Scenes.GameScene g = Scenes.Game;
-            Assert.True(UnityHost.RunUntil(() => LoadTheGame.loaded && !g.startFade.enabled, 30), "the load did not finish");
-            return g;
-        }
-
-        /// <summary>Closes the phone, pauses and takes the pause menu's "Main menu".</summary>
-        private static void PauseToMainMenu(Scenes.GameScene g)
-        {
-            g.phoneCloseButton.onClick.Invoke();
-            UnityHost.Step();
-            UnityHost.Press(KeyCode.Escape);
-            g.pauseMenuPanel.transform.Find("MainButtons/Button_MainMenu").GetComponent<Button>().onClick.Invoke();
-            Assert.True(UnityHost.RunUntil(() => UnityHost.sceneName == Scenes.MainMenuName, 3));
-            UnityHost.RunSeconds(3.5f);
-        }
-
         [Fact]
         public void ASecondNewGameInOneRunSavesAndLoadsOnlyItsOwnPosts()
         {
