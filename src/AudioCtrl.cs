@@ -37,7 +37,7 @@ public class AudioCtrl : MonoBehaviour
     /// <summary>
     /// Each step out undoes what entering the previous place applied. From downstairs the wind is
     /// raised by 0.09 (-0.03 upstairs - 0.06 downstairs + 0.09), so it returns to its level, and
-    /// the coroutine also fades the radio.
+    /// the coroutine also fades the radio; the animal sounds stopped downstairs start again.
     /// </summary>
     public void OutSounds()
     {
@@ -65,6 +65,7 @@ public class AudioCtrl : MonoBehaviour
                 aWind.enabled = true;
                 StartCoroutine(ChangeWindLevelIE(1f, aWind.volume + 0.09f));
                 aLake.enabled = true;
+                StopStartAnimalSounds(true);
             }
             prevLoc = 0;
 
@@ -93,7 +94,13 @@ public class AudioCtrl : MonoBehaviour
             ClockUpstairs.volume = 0.3f;
             radio.audisS.volume = radio.volume;
             aLake.enabled = false;
-            InSounds();
+            // Back up from downstairs only its own drop is undone: InSounds still applies.
+            if (prevLoc == 4)
+            {
+                StopStartAnimalSounds(true);
+                aWind.volume = aWind.volume + 0.06f;
+            }
+            else InSounds();
         }
     }
 

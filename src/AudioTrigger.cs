@@ -44,6 +44,11 @@ public class AudioTrigger : MonoBehaviour
                 _aCtrl.StepsWood();
        
             }
+            else if (houseDown)
+            {
+                _aCtrl.HouseDownSounds();
+                _aCtrl.StepsWood();
+            }
             else if (sauna)
             {
                 _aCtrl.SaunaSounds();

@@ -165,8 +165,7 @@ public class DiaryWritingTheEnd : MonoBehaviour
 
     /// <summary>
     /// Plays random scratch clips every 0.1 to 0.2 s while typing, silent between paragraphs. It
-    /// never picks the same clip twice in a row, so acWrite needs at least two clips or the inner
-    /// loop never ends.
+    /// never picks the same clip twice in a row, unless acWrite holds only one.
     /// </summary>
     IEnumerator WriteSoundIE()
     {
@@ -178,7 +177,7 @@ public class DiaryWritingTheEnd : MonoBehaviour
         while (write)
         {
             sNow = Random.Range(0, acWrite.Length);
-            while (sNow == sWas)
+            while (sNow == sWas && acWrite.Length > 1)
             {
                 sNow = Random.Range(0, acWrite.Length);
             }

@@ -52,8 +52,9 @@ public class DoorMoveAudio : MonoBehaviour
         }
         else
         {
-            // The no-repeat reroll means index 0 is never picked on the first squeak.
-            while (sNow == sWas)
+            // The no-repeat reroll means index 0 is never picked on the first squeak, unless it is
+            // the only one.
+            while (sNow == sWas && acBasicSqueek.Length > 1)
             {
                 sNow = Random.Range(0, acBasicSqueek.Length);
             }

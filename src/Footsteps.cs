@@ -57,8 +57,10 @@ public class Footsteps : MonoBehaviour
     private void PlayAudio(AudioClip[] AC)
     {
         // Rerolls until the clip differs from the last one. ac and lastAc both start at 0, so the
-        // first call always rolls.
-        while (ac == lastAc) { ac = Random.Range(0, AC.Length); }
+        // first call always rolls. A single clip plays every step, and no clips play nothing.
+        if (AC.Length == 0) return;
+        if (AC.Length == 1) ac = 0;
+        while (ac == lastAc && AC.Length > 1) { ac = Random.Range(0, AC.Length); }
         lastAc = ac;
         audioS.clip = AC[ac];
         audioS.pitch = Random.Range(0.95f, 1.05f);

@@ -52,9 +52,8 @@ public class MagpieSound : MonoBehaviour
         if (flap)
         {
             flap = false;
-            // Never repeats the previous clip; with one clip after the first flap this loops
-            // forever.
-            while (sNow == sWas)
+            // Never repeats the previous clip, unless there is only one.
+            while (sNow == sWas && fly.Length > 1)
             {
                 sNow = Random.Range(0, fly.Length);
             }

@@ -56,11 +56,11 @@ public class NatureSounds : MonoBehaviour
 
     void PlaySound(int INT)
     {
-        while (pNow == pWas) pNow = Random.Range(0, places.Length);
+        while (pNow == pWas && places.Length > 1) pNow = Random.Range(0, places.Length);
         pWas = pNow;
         places[pNow].GetComponent<LocationRandom>().ChangeLocation();
 
-        while (asNow == asWas) asNow = Random.Range(0, audioS.Length);
+        while (asNow == asWas && audioS.Length > 1) asNow = Random.Range(0, audioS.Length);
         asWas = asNow;
 
         // The chosen source follows the chosen place through its PositionConstraint slot 0.
@@ -78,7 +78,7 @@ public class NatureSounds : MonoBehaviour
     }
     void SetAudioClipAndPlay(AudioClip[] AC)
     {
-        while (aNow == aWas) aNow = Random.Range(0, AC.Length);
+        while (aNow == aWas && AC.Length > 1) aNow = Random.Range(0, AC.Length);
         aWas = aNow;
         audioS[asNow].clip = AC[aNow];
     }

@@ -32,8 +32,13 @@ public class NatureSounds2D : MonoBehaviour
     }
     private void OnEnable()
     {
-        // Clearing the flag drops a pending play, so enabling never fires a sound at once.
-        if (play) play = false;
+        // Clearing the flag drops a pending play, so enabling never fires a sound at once; a new
+        // delay is queued in its place.
+        if (play)
+        {
+            play = false;
+            StartCoroutine(DelayIE());
+        }
         aNow = 0;
         aWas = 0;
     }
@@ -52,7 +57,7 @@ public class NatureSounds2D : MonoBehaviour
 
     void SetAudioClipAndPlay(AudioClip[] AC)
     {
-        while (aNow == aWas) aNow = Random.Range(0, AC.Length);
+        while (aNow == aWas && AC.Length > 1) aNow = Random.Range(0, AC.Length);
         aWas = aNow;
         audioS.clip = AC[aNow];
 
@@ -63,8 +68,8 @@ public class NatureSounds2D : MonoBehaviour
 
     IEnumerator DelayIE()
     {
-        // Only Start and each play queue the next delay. A disable while waiting still sets play,
-        // and it fires on the next enable.
+        // Start, each play and an enable that drops a pending play queue the next delay. A disable
+        // while waiting still sets play, and the next enable waits anew.
         yield return new WaitForSeconds(Random.Range(timeMin, timeMax));
 
         play = true;

@@ -15,7 +15,8 @@ public class PocketSound : MonoBehaviour
     {
         // Rerolls until the index differs from the previous play, so the same clip never plays
         // twice in a row; both indices start at 0, so index 0 is never picked on the first call.
-        while (sNow == sWas)
+        // A single clip plays every time.
+        while (sNow == sWas && sound.Length > 1)
         {
             sNow = Random.Range(0, sound.Length);
         }

@@ -40,8 +40,8 @@ public class TypingAudio : MonoBehaviour {
 			{
 				play = false;
 				// Same no-repeat reroll as the other sound scripts; index 0 is never chosen on the
-				// first pass.
-				while (sNow == sWas)
+				// first pass, unless it is the only clip.
+				while (sNow == sWas && type.Length > 1)
 				{
 					sNow = Random.Range(0, type.Length);
 				}

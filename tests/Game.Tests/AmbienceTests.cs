@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Host;
 using UnityEngine;
 using UnityEngine.Rendering;
@@ -61,13 +62,14 @@ namespace Game.Tests
             return new[] { "Source00", "Source01" }.Select(n => Ambience<AudioSource>(g, "NatureSounds/" + n)).ToArray();
         }
 
-        /// <summary>The house west (its cellar's door out further west), the WC east, the sauna north.</summary>
+        /// <summary>The house west (its cellar beyond, with a door out further west), the WC east, the sauna north.</summary>
         private static void Areas(Scenes.GameScene g)
         {
             GameObject areas = Scenes.Root(g.roots, "AudioTriggers", false);
             Vector3 alongX = new Vector3(1, 2, 4), alongZ = new Vector3(4, 2, 1);
             Area(areas, "outside", new Vector3(-2.5f, 1, 0), alongX);
             Area(areas, "houseUp", new Vector3(-4.5f, 1, 0), alongX);
+            Area(areas, "houseDown", new Vector3(-6.9f, 1, 0), alongX);
             Area(areas, "outside", new Vector3(-8f, 1, 0), alongX);
             Area(areas, "outside", new Vector3(2.5f, 1, 0), alongX);
             Area(areas, "wc_Shed", new Vector3(4.5f, 1, 0), alongX);
@@ -222,27 +224,69 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LeavingTheCellarBringsTheWindBackToItsLevel()
+        public void TheCellarStopsTheAnimalsAndGoingUpOrOutBringsTheAmbienceBack()
         {
             Scenes.GameScene g = Play(Areas);
             AudioSource wind = Ambience<AudioSource>(g, "Wind"), lake = Ambience<AudioSource>(g, "Lake");
-            AudioCtrl audioCtrl = g.audioManager.GetComponent<AudioCtrl>();
+            AudioSource nature2DSound = Ambience<AudioSource>(g, "NatureSounds2D");
+            NatureSounds2D nature2D = Ambience<NatureSounds2D>(g, "NatureSounds2D");
+            NatureSounds nature = Ambience<NatureSounds>(g, "NatureSounds");
+            Action<int, float, bool, float> sounds = (location, windVolume, animals, timeMax) =>
+            {
+                Assert.Equal(location, SaveLoadObjs.location);
+                Assert.Equal(windVolume, wind.volume, 3);
+                Assert.Equal(animals, nature.enabled && nature2D.enabled);
+                Assert.Equal(timeMax, nature2D.timeMax);
+            };
 
+            // Upstairs, then down into the cellar, long enough for a 2D animal sound to fall due.
             Walk("Horizontal", -1, 2.8f);
-            // At the foot of the cellar ladder, as GoToCellar calls it.
-            audioCtrl.HouseDownSounds();
-            UnityHost.RunSeconds(4.1f);
-            Assert.Equal(4, SaveLoadObjs.location);
-            Assert.Equal(0.21f, wind.volume, 3);
-            Assert.False(Ambience<NatureSounds>(g, "NatureSounds").enabled);
+            Walk("Horizontal", -1, 0.4f);
+            Assert.Equal(1, Player.ground);
+            UnityHost.RunSeconds(241);
+            sounds(4, 0.21f, false, 240f);
 
-            // Out through the cellar's door.
-            Walk("Horizontal", -1, 1.2f);
+            // Back upstairs: the animals again, the 2D ones too, and the upstairs levels.
+            Walk("Horizontal", 1, 1f);
+            sounds(1, 0.27f, true, 240f);
+            Assert.True(UnityHost.RunUntil(() => nature2DSound.isPlaying, 241));
+
+            // Down again and out through the cellar's door.
+            Walk("Horizontal", -1, 0.8f);
+            UnityHost.RunSeconds(4.1f);
+            Walk("Horizontal", -1, 0.5f);
             UnityHost.RunSeconds(1);
-            Assert.Equal(0, SaveLoadObjs.location);
-            Assert.Equal(0.3f, wind.volume, 3);
+            sounds(0, 0.3f, true, 180f);
             Assert.True(lake.isPlaying);
             Assert.Empty(errors);
+        }
+
+        /// <summary>
+        /// A sound set of one clip plays that clip each time (the reroll has no other to pick).
+        /// On another thread, so that a reroll that never ends fails the test instead of hanging.
+        /// </summary>
+        [Fact(Timeout = 60000)]
+        public async Task SoundSetsOfOneClipPlayIt()
+        {
+            await Task.Run(() =>
+            {
+                Scenes.GameScene g = Play(s =>
+                {
+                    Set(s.pocketSound, "sound", Scenes.Clips("pocket", 1, 0.4f));
+                    Set(s.dialogCtrl.GetComponent<TypingAudio>(), "type", Scenes.Clips("type", 1, 0.08f));
+                    Set(s.player.GetComponent<Footsteps>(), "ac0", Scenes.Clips("step_grass", 1, 0.3f));
+                    Set(Ambience<NatureSounds>(s, "NatureSounds"), "aDay", Scenes.Clips("animal_day", 1, 2f));
+                    Set(Ambience<NatureSounds2D>(s, "NatureSounds2D"), "aDay", Scenes.Clips("animal2d_day", 1, 2f));
+                });
+                Assert.Equal("type_0", g.typingSound.clip.name);
+                Assert.True(g.pocketSound.GetComponent<AudioSource>().isPlaying);
+                AudioSource steps = g.player.GetComponent<AudioSource>();
+                UnityHost.SetAxis("Vertical", 1);
+                Assert.True(UnityHost.RunUntil(() => steps.isPlaying && steps.clip.name == "step_grass_0", 1));
+                Assert.True(UnityHost.RunUntil(() => NatureSources(g).Any(a => a.isPlaying && a.clip.name == "animal_day_0"), 15));
+                Assert.True(UnityHost.RunUntil(() => Ambience<AudioSource>(g, "NatureSounds2D").isPlaying, 181));
+                Assert.Empty(errors);
+            });
         }
 
         [Fact]
