@@ -458,8 +458,9 @@ public class MagpieScript : MonoBehaviour
                 if(!MagpieSound.asTalk.isPlaying)
                     MagpieSound.TalkSound();
             }
+            // Only the chatter re-arms the chatter, so one chain runs at a time.
+            makeNoise = true;
         }
-        makeNoise = true;
     }
     #endregion
 }

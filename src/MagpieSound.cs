@@ -30,14 +30,14 @@ public class MagpieSound : MonoBehaviour
     public void TalkSound()
     {
         // Calls are 0.6 quieter when the player and magpie are on opposite sides of the house
-        // wall; the cut builds up with each call since it is never reset here.
+        // wall.
         if(magpieScript.inHouse && SaveLoadObjs.location != 1)
         {
-            asTalk.volume -= 0.6f;
+            asTalk.volume = talkVol - 0.6f;
         }
         else if(!magpieScript.inHouse && SaveLoadObjs.location == 1)
         {
-            asTalk.volume -= 0.6f;
+            asTalk.volume = talkVol - 0.6f;
         }
         else
         {

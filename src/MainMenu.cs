@@ -136,9 +136,7 @@ public class MainMenu : MonoBehaviour
             {
                 lakeSound.volume = Mathf.Lerp(v, 0, t / tAim);
                 nixPlaying.volume = Mathf.Lerp(v2, 0, t / tAim);
-                // Steps by fixedDeltaTime per frame, not by deltaTime, so the real fade length
-                // depends on the frame rate.
-                t += Time.fixedDeltaTime;
+                t += Time.deltaTime;
                 yield return null;
             }
             lakeSound.volume = 0;
@@ -154,7 +152,7 @@ public class MainMenu : MonoBehaviour
             while (t < tAim)
             {
                 nixPlaying.volume = Mathf.Lerp(0, v2, t / tAim);
-                t += Time.fixedDeltaTime;
+                t += Time.deltaTime;
                 yield return null;
             }
             nixPlaying.volume = v2;
