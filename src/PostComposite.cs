@@ -685,9 +685,9 @@ public class PostComposite : MonoBehaviour
 
 
 
-            // A comment panel with fewer than three children makes GetChild throw here, so at
-            // least two comments are needed on top of whatever the prefab already holds.
-            if(PanelCOMMENTS.transform.GetChild(1).gameObject != null)
+            // Children 0 and 1 are the panel's own first child and the post copy; a post with no
+            // comments has no child 2 to show.
+            if(PanelCOMMENTS.transform.childCount > 2)
             {
                 // part of the algorithm that shows the 1st comment
                 GameObject goTemp = PanelCOMMENTS.transform.GetChild(2).gameObject;

@@ -288,10 +288,10 @@ public class PostCompositeStartPosts : MonoBehaviour
             }
         }
 
-        if(PanelCOMMENTS.transform.GetChild(1).gameObject != null)
+        if(PanelCOMMENTS.transform.childCount > 2)
         {
-            // Shows the comment at index 2, which is presumably the first comment after the
-            // panel's own children. This throws if the panel has no child at that index.
+            // Shows the comment at index 2, the first comment after the panel's own first child
+            // and the post copy; a post with no comments has none.
             PanelCOMMENTS.transform.GetChild(2).gameObject.GetComponent<ShowComment>().ShowMoment();
         }
         commentsCreated = true;

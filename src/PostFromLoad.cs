@@ -246,8 +246,8 @@ public class PostFromLoad : MonoBehaviour
         }
 
         // Child 2 is the first comment, since children 0 and 1 are the post copy and the panel's
-        // own first child. With fewer than three children GetChild throws.
-        if (PanelCOMMENTS.transform.GetChild(1).gameObject != null)
+        // own first child; a post with no comments has none.
+        if (PanelCOMMENTS.transform.childCount > 2)
             PanelCOMMENTS.transform.GetChild(2).gameObject.GetComponent<ShowComment>().ShowMoment();
 
         commentsCreated = true;

@@ -233,11 +233,13 @@ namespace Game.Tests
             GameObject save1 = null, save2 = null, comp = null;
             Scenes.GameScene g = NewGame(s =>
             {
-                // A text-only post (post01_02) on a table just ahead; two save steps.
-                comp = Scenes.Child(Scenes.Child(Scenes.Root(s.roots, "Table", false), "PostP02"), "PostComp01_02");
+                // Opening post two and a text-only post on a table just ahead without comments
+                // (post01_31, post01_30); two save steps.
+                s.startPost02.post = Scenes.MakePost("post01_31");
+                comp = Scenes.Child(Scenes.Child(Scenes.Root(s.roots, "Table", false), "PostP30"), "PostComp01_30");
                 comp.transform.position = new Vector3(0, 1.7f, 1);
                 Scenes.Aimable(comp, "tag_write", true);
-                comp.AddComponent<PostComposite>().post = Scenes.MakePost("post01_02");
+                comp.AddComponent<PostComposite>().post = Scenes.MakePost("post01_30");
                 GameObject steps = Scenes.Root(s.roots, "StorySteps", false);
                 save1 = Scenes.Child(steps, "Save1");
                 save2 = Scenes.Child(steps, "Save2");
@@ -267,10 +269,17 @@ namespace Game.Tests
             Assert.True(UnityHost.RunUntil(() => save2 == null, 5));
 
             Assert.Equal(4, SaveSystem.LoadGeneral().postedPosts);
-            Assert.Equal("/Table/PostP02/PostComp01_02", SaveSystem.LoadPost(4).psGoPath);
+            Assert.Equal("/Table/PostP30/PostComp01_30", SaveSystem.LoadPost(4).psGoPath);
             Assert.Equal(post3, File.ReadAllBytes(Saves + "post_3.fun"));
             Assert.Equal("/Posts/StartPost03/PostComp00_03", SaveSystem.LoadPost(3).psGoPath);
             Assert.False(File.Exists(Saves + "post_5.fun"));
+
+            // The posts without comments come back with their empty threads.
+            PauseToMainMenu(g);
+            g = LoadFromMenu();
+            Assert.Equal("Extra post five, no comments", g.panelPosts.transform.Find("ppost01_30/TextOnly").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal(2, g.panelPostComm.transform.Find("cpost01_30").childCount);
+            Assert.Equal(2, g.panelPostComm.transform.Find("cpost01_31").childCount);
             Assert.Empty(errors);
         }
     }
