@@ -21,6 +21,8 @@ public class TryingToLeave : MonoBehaviour
     /// </summary>
     public void TryingToExit()
     {
+        // Ready once the first street post is posted: its composer is gone then, also after a load.
+        ready = pcStreet00 == null;
         if (_plotSteps.gotBasementKey)
         {
             // Later street posts also need ready. The first post does not.

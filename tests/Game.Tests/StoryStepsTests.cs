@@ -146,12 +146,16 @@ namespace Game.Tests
         public void WalkingIntoTheRoadBlockPutsThePlayerBackAndOpensTheStreetPost()
         {
             Trigger block = null;
-            PostComposite street = null;
+            PostComposite street = null, street01 = null;
+            GameObject note = null;
             GameScene g = Play(s =>
             {
                 GameObject road = Root(s.roots, "Road", false);
                 street = Add<PostComposite>(Child(road, "Street00"), "PostComp03_01", "post", MakePost("post03_01"));
-                Wire(road.AddComponent<TryingToLeave>(), "pcStreet00", street);
+                street01 = Add<PostComposite>(Child(road, "Street01"), "PostComp03_02", "post", MakePost("post03_02"));
+                Wire(road.AddComponent<TryingToLeave>(), "pcStreet00", street, "pcStreet01", street01);
+                note = Add<UpdatePlotSteps>(road, "PostedNote", "_postedP01Note", true).gameObject;
+                note.SetActive(false);
                 block = Box(At(road, "RoadBlock", 0, 1, 6), 8, 2, 1);
                 Wire(block.gameObject.AddComponent<RoadBlock>(), "goAppearHere", At(road, "AppearHere", 0, 0, -6).transform,
                     "goLookAtEnd", At(road, "RoadEnd", -6, 0, -6).transform, "blackScreen", s.blackScreen);
@@ -180,6 +184,14 @@ namespace Game.Tests
             // Control is back, facing the road's end.
             Assert.True(g.playerScript.move && Math.Abs(p.eulerAngles.y - 270) < 0.01f);
             Assert.NotNull(g.panelPosts.transform.Find("ppost03_01"));
+
+            // After the first note, leaving again opens the next street post.
+            note.SetActive(true);
+            H.SetAxis("Horizontal", 1);
+            Assert.True(H.RunUntil(() => block.triggerActive, 10));
+            H.SetAxis("Horizontal", 0);
+            Assert.True(H.RunUntil(() => GameController.phoneOpen && !g.dialogCtrl.typing, 10));
+            Assert.Equal("Street post two", g.composerText01.text);
             Assert.Empty(errors);
         }
 
