@@ -62,6 +62,9 @@ public class ColKeyFromCanvas : MonoBehaviour,
 
     public void OnPointerDown(PointerEventData eventData)
     {
+        // A press while the button cannot be used (its start delay, a pick-up in progress) does nothing.
+        if (!_but.interactable)
+            return;
         // Hold Mouse Left Button
         if(!_goAnim.activeSelf)
             _goAnim.SetActive(true);

@@ -65,6 +65,11 @@ public class LookActionPost : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 
     public void OnPointerDown(PointerEventData eventData)
     {
+        // A press while the button cannot be used (its start delay, a post in progress) does nothing.
+        if (!_but.interactable)
+        {
+            return;
+        }
         if (!_goAnim.activeSelf)
         {
             _goAnim.SetActive(true);

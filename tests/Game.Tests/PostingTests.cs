@@ -258,10 +258,17 @@ namespace Game.Tests
             Assert.False(g.lookPanel.transform.Find("Button_Close").gameObject.activeSelf);
             Button button = postButton.GetComponent<Button>();
             Assert.False(button.interactable);
-            Assert.True(UnityHost.RunUntil(() => button.interactable, 1.5f));
+            // A press before the button is usable does nothing, however long it is held.
+            PointerEventData pointer = new PointerEventData();
+            UnityHost.MouseDown(0);
+            postButton.OnPointerDown(pointer);
+            UnityHost.RunSeconds(1.5f);
+            UnityHost.MouseUp(0);
+            postButton.OnPointerUp(pointer);
+            Assert.False(GameController.phoneOpen || Player.Posting);
+            Assert.True(button.interactable);
             int positive = g.dialogCtrl.posPosts;
 
-            PointerEventData pointer = new PointerEventData();
             postButton.OnPointerEnter(pointer);
             UnityHost.MouseDown(0);
             postButton.OnPointerDown(pointer);
