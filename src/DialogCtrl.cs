@@ -170,7 +170,8 @@ public class DialogCtrl : MonoBehaviour
         float tAim = 0.15f;
         float scale = scaleNorm;
 
-        // Shrinks from normal to min over about 0.15 s, then hides the badge.
+        // Shrinks from normal to min over about 0.15 s, then hides the badge; a comment that came
+        // meanwhile pops it again instead.
         while (scale > scaleMin)
         {
             t += Time.deltaTime / tAim;
@@ -178,9 +179,16 @@ public class DialogCtrl : MonoBehaviour
             _rtNoticeImg.localScale = new Vector3(scale, scale, scale);
             yield return null;
         }
-        NoticeImg.SetActive(false);
+        if (UnseenComm == 0)
+        {
+            NoticeImg.SetActive(false);
+        }
 
         nAnimating = false;
+        if (UnseenComm > 0)
+        {
+            StartCoroutine(NotificationInIE());
+        }
         yield return null;
     }
 

@@ -117,6 +117,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACommentComingWhileTheEmptyBadgeShrinksShowsTheBadgeAgain()
+        {
+            Scenes.GameScene g = NewGame();
+            g.shareButton.onClick.Invoke();
+            UnityHost.RunSeconds(0.1f);
+            // The opening's two comments seen just before the third post's comment comes.
+            g.panelPosts.transform.Find("ppost00_01").GetComponent<PostMain>().OpenComments();
+            UnityHost.Step();
+            g.panelPosts.transform.Find("ppost00_02").GetComponent<PostMain>().OpenComments();
+            UnityHost.RunSeconds(1);
+            Assert.Contains("post00_03_C1_1_0_0", g.saveLoadObjs.unseenComm);
+            Assert.True(g.noticeImg.activeSelf);
+            Assert.Equal(1, Badge(g));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void WaitComesThroughTheQueueEndStopsAndOnlyCommentsInViewAreSeen()
         {
             Scenes.GameScene g = NewGameWith("post01_22");
