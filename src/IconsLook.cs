@@ -82,8 +82,9 @@ public class IconsLook : Icons
             IconAnim.SetActive(false);
         }
         animTime = 0f;
-        // LookingNow is never cleared here, so HideTheIcons runs only the first time.
-        if (!LookingNow)
+        // Only a finished hold (the player now interacting) counts; a short tap only resets the
+        // animation. LookingNow is never cleared here, so HideTheIcons runs only the first time.
+        if (!LookingNow && !Player.canInterract)
         {
             LookingNow = true;
             actionGrp.HideTheIcons();

@@ -88,8 +88,9 @@ public class IconsPost : Icons
             IconAnim.SetActive(false);
         }
         animTime = 0f;
-        // thisIsBeingPosted is public and never cleared here, so hiding happens only once.
-        if (!thisIsBeingPosted)
+        // Only a finished hold (the player now interacting) marks it; a short tap only resets the
+        // animation. thisIsBeingPosted is public and never cleared here, so hiding happens only once.
+        if (!thisIsBeingPosted && !Player.canInterract)
         {
             thisIsBeingPosted = true;
             actionGrp.HideTheIcons();

@@ -143,6 +143,12 @@ namespace Game.Tests
             PostTheOpening(g);
             WalkToTheSpot();
             int posts = SaveLoadObjs.totalPosts, positive = g.dialogCtrl.posPosts;
+            // A short tap composes nothing and leaves the icons to the finished hold below.
+            UnityHost.MouseDown(0);
+            UnityHost.RunSeconds(0.3f);
+            UnityHost.MouseUp(0);
+            UnityHost.RunSeconds(1.5f);
+            Assert.False(GameController.phoneOpen);
 
             UnityHost.MouseDown(0);
             UnityHost.RunSeconds(0.9f);
@@ -160,6 +166,7 @@ namespace Game.Tests
             Assert.False(g.shareButton.interactable);
             Assert.True(UnityHost.RunUntil(() => g.typingSound.isPlaying, 1));
             Assert.True(UnityHost.RunUntil(() => !g.dialogCtrl.typing, 5));
+            Assert.True(UnityHost.RunUntil(() => !spot.transform.Find("Icons").gameObject.activeSelf, 1));
             Assert.Equal(OptionOne, g.composerText01.text);
             Assert.True(g.shareButton.interactable);
             Assert.True(g.rewriteButton.gameObject.activeSelf);

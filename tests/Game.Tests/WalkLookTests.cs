@@ -315,7 +315,8 @@ namespace Game.Tests
             UnityHost.MouseDown(0);
             Assert.True(UnityHost.RunUntil(() => g.lookPanel.activeSelf, 1.1f));
             UnityHost.MouseUp(0);
-            UnityHost.Step();
+            // The finished hold, not the early releases, hides the prompt.
+            Assert.True(UnityHost.RunUntil(() => !icons.activeSelf, 1.4f));
 
             // The phone over the look: its buttons are off, and closing the phone keeps the look.
             UnityHost.Press(KeyCode.Tab);
