@@ -304,7 +304,7 @@ public class DialogCtrl : MonoBehaviour
             {
                 anim = false;
             }
-            RT.sizeDelta = new Vector2(RT.sizeDelta.x, HEIGHT);
+            RT.sizeDelta = new Vector2(RT.sizeDelta.x, _nowH);
         }
         // Extra objects are shown in order, and the chain stops at the first null, so GO3 is
         // ignored when GO2 is null.

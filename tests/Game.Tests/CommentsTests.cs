@@ -153,12 +153,17 @@ namespace Game.Tests
             float start = Time.time;
             Assert.True(UnityHost.RunUntil(() => now.bgInProcess, 1));
             float replyAt = -1, waitAt = -1;
+            bool grows = false;
             Assert.True(UnityHost.RunUntil(() =>
             {
                 if (replyAt < 0 && reply.gameObject.activeSelf) replyAt = Time.time;
                 if (waitAt < 0 && wait.gameObject.activeSelf) waitAt = Time.time;
+                float h = wait.GetComponent<RectTransform>().sizeDelta.y;
+                grows |= wait.gameObject.activeSelf && !wait.commAnimDone && h > 0 && h < 30;
                 return wait.commAnimDone && reply.commAnimDone;
             }, 15));
+            // Revealed, a comment grows to its height step by step.
+            Assert.True(grows);
             // Both wait 2-5 s, then the queue shows the same user (@Neg) no twice within 4 s.
             Assert.True(replyAt - start >= 2 && waitAt - start >= 2);
             Assert.True(Math.Abs(waitAt - replyAt) >= 4);
