@@ -81,7 +81,7 @@ public class CommentQueue : MonoBehaviour
         lastUsers.Add(uName);
         // A user counts as recent for 4 seconds after their comment appears.
         yield return new WaitForSeconds(4f);
-        for (int i = 0; i < lastUsers.Count; i++)
+        for (int i = lastUsers.Count - 1; i >= 0; i--)
         {
             if (lastUsers[i].Contains(uName))
             {

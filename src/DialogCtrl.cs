@@ -150,6 +150,7 @@ public class DialogCtrl : MonoBehaviour
         // The number changes at peak size, during the pop.
         _tmpNoticeNro.text = UnseenComm.ToString();
 
+        t = 0;
         while (scale > scaleNorm)
         {
             t += Time.deltaTime / tAim;

@@ -293,13 +293,10 @@ public class PostFromLoad : MonoBehaviour
                 for (int j = 0; j < slo.unseenComm.Count; j++)
                 {
                     if (MESS_ID == slo.unseenComm[j]) goCommInfo.showRule = "NOW";
-                    else
-                    {
-                        for (int k = 0; k < slo.notComComm.Count; k++)
-                        {
-                            if (MESS_ID == slo.notComComm[k]) goCommInfo.showRule = SHOWRULE;
-                        }
-                    }
+                }
+                for (int k = 0; k < slo.notComComm.Count; k++)
+                {
+                    if (MESS_ID == slo.notComComm[k] && goCommInfo.showRule != "NOW") goCommInfo.showRule = SHOWRULE;
                 }
                 
             }

@@ -233,7 +233,8 @@ public class SaveTheGame : MonoBehaviour
     /// </summary>
     public void AddToPostedPostsList(GameObject GO, int MOOD, Texture2D image, int IMGstatus)
     {
-        // Set and cleared in the same frame, so no coroutine ever sees it true.
+        // Set and put back in the same frame, so no coroutine sees it change, nor a running save end.
+        bool wasSaving = saving;
         saving = true;
         bool notIn = true;
         for (int i = 0; i < slo.postedPosts.Count; i++)
@@ -270,7 +271,7 @@ public class SaveTheGame : MonoBehaviour
             }
             slo.postedPosts.Add(addedPostInfo);
         }
-        saving = false;
+        saving = wasSaving;
     }
     public void AddPlayerLikeList(GameObject GO)
     {
