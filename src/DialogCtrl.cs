@@ -305,7 +305,8 @@ public class DialogCtrl : MonoBehaviour
             {
                 anim = false;
             }
-            RT.sizeDelta = new Vector2(RT.sizeDelta.x, _nowH);
+            // The last step of 5 may pass HEIGHT; the panel stops at HEIGHT.
+            RT.sizeDelta = new Vector2(RT.sizeDelta.x, Mathf.Clamp(_nowH, 0, HEIGHT));
         }
         // Extra objects are shown in order, and the chain stops at the first null, so GO3 is
         // ignored when GO2 is null.

@@ -648,7 +648,7 @@ public static class SaveSystem
         if (File.Exists(path))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            using FileStream stream = new FileStream(path, FileMode.Open);
+            FileStream stream = new FileStream(path, FileMode.Open);
 
             PlayerData data = formatter.Deserialize(stream) as PlayerData;
             stream.Close();
@@ -684,7 +684,7 @@ public static class SaveSystem
         if (File.Exists(path))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            using FileStream Stream = new FileStream(path, FileMode.Open);
+            FileStream Stream = new FileStream(path, FileMode.Open);
 
             GeneralData data = formatter.Deserialize(Stream) as GeneralData;
             Stream.Close();
@@ -726,7 +726,7 @@ public static class SaveSystem
         if (File.Exists(path))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            using FileStream stream = new FileStream(path, FileMode.Open);
+            FileStream stream = new FileStream(path, FileMode.Open);
 
             PostData data = formatter.Deserialize(stream) as PostData;
             stream.Close();
@@ -762,7 +762,7 @@ public static class SaveSystem
         if (File.Exists(path))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            using FileStream Stream = new FileStream(path, FileMode.Open);
+            FileStream Stream = new FileStream(path, FileMode.Open);
 
             CommentsData data = formatter.Deserialize(Stream) as CommentsData;
             Stream.Close();
@@ -798,7 +798,7 @@ public static class SaveSystem
         if (File.Exists(path))
         {
             BinaryFormatter formatter = new BinaryFormatter();
-            using FileStream Stream = new FileStream(path, FileMode.Open);
+            FileStream Stream = new FileStream(path, FileMode.Open);
 
             LikesData data = formatter.Deserialize(Stream) as LikesData;
             Stream.Close();

@@ -91,7 +91,7 @@ public class Post : ScriptableObject
 
         // The file lives under StreamingAssets/txt inside the data path. A missing file throws
         // here.
-        using StreamReader textReader = new StreamReader(Application.dataPath + "/StreamingAssets/txt/" + textDialogFile);
+        StreamReader textReader = new StreamReader(Application.dataPath + "/StreamingAssets/txt/" + textDialogFile);
 
         string textLine;
         while ((textLine = textReader.ReadLine()) != null)
