@@ -129,8 +129,9 @@ public class GoToCellar : MonoBehaviour
                 }
 
                 // Waypoint indices 8 and 10 mark the ladder top and bottom, so the waypoint array
-                // has to keep that layout.
-                if (wpIndex == 8)
+                // has to keep that layout. A walk begun past the top gets the downstairs sounds at
+                // its first waypoint (they start only once).
+                if (wpIndex >= 8)
                 {
                     GameObject.Find("AudioManager").GetComponent<AudioCtrl>().HouseDownSounds();
                 }
@@ -143,12 +144,12 @@ public class GoToCellar : MonoBehaviour
             movingDone = true;
         }
 
-        // Each phase only moves on when wpIndex reaches its index; a player starting past index 8
-        // stays on t01 and the walk never ends, since rotatingDone is only set in the t03 phase.
+        // Each phase moves on once wpIndex reaches or passes its index, so a player starting past
+        // index 8 runs through the phases and the walk still ends.
         if (lookLadders == true)
         {
             RotateToTarget(t01);
-            if (wpIndex == 8)
+            if (wpIndex >= 8)
             {
                 Debug.Log("look ladders -- Player pos -- " + traPlayer.position);
                 lookLadders = false;
@@ -158,7 +159,7 @@ public class GoToCellar : MonoBehaviour
         else if (climbDown == true)
         {
             RotateToTarget(t02);
-            if (wpIndex == 10)
+            if (wpIndex >= 10)
             {
                 Debug.Log("Climb down -- Player pos -- " + traPlayer.position);
                 climbDown = false;

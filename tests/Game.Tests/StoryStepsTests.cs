@@ -143,6 +143,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWalkBegunNearestAWaypointPastTheLadderTopStillEndsInTheCellar()
+        {
+            GameScene g = Play(BuildCellar);
+            cellar.transform.Find("wp9").position = g.player.transform.position;
+            H.MouseDown(0);
+            Assert.True(H.RunUntil(() => cellar.enabled, 1.2f));
+            H.MouseUp(0);
+            Assert.True(H.RunUntil(() => cellar == null, 15));
+            Assert.True(Vector3.Distance(g.player.transform.position, new Vector3(2.5f, -1, 2)) < 0.01f);
+            Assert.True(g.playerScript.move && !g.gameController.noPause && SaveLoadObjs.location == 4);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void WalkingIntoTheRoadBlockPutsThePlayerBackAndOpensTheStreetPost()
         {
             Trigger block = null;
