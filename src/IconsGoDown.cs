@@ -69,7 +69,7 @@ public class IconsGoDown : Icons
         _anim.Play("Base Layer.PostHoldIcon", 0, animTime);
 
         // Finishes once the hold reaches its end time; releasing early also lands in
-        // HoldTimeFinish.
+        // HoldTimeFinish, which then only resets the bar.
         if (Player.holdKeyDownStartTime >= Player.holdKeyDownEndTime)
         {
             HoldTimeFinish();
@@ -84,8 +84,11 @@ public class IconsGoDown : Icons
             IconAnim.SetActive(false);
         }
         animTime = 0f;
-        // Disabling runs OnDisable, which resets alpha to half.
-        gameObject.SetActive(false);
+        // Disabling runs OnDisable, which resets alpha to half. Only a finished hold hides the icon.
+        if (Player.holdKeyDownStartTime >= Player.holdKeyDownEndTime)
+        {
+            gameObject.SetActive(false);
+        }
     }
 
 } // CLASS END ---

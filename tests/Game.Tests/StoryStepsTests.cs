@@ -114,6 +114,12 @@ namespace Game.Tests
             AudioSource steps = g.audioManager.transform.Find("FootstepsCutscenes").GetComponent<AudioSource>();
             GameObject bars = g.canvas.transform.Find("BlackBars").gameObject;
 
+            // A press released early keeps the prompt.
+            H.MouseDown(0);
+            H.RunSeconds(0.3f);
+            H.MouseUp(0);
+            H.Step();
+            Assert.True(iconAnim.transform.parent.gameObject.activeSelf);
             H.MouseDown(0);
             H.RunSeconds(0.5f);
             Assert.True(iconAnim.activeSelf && !cellar.enabled);
