@@ -23,6 +23,8 @@ public class LoadingAnim : MonoBehaviour
         img2.color = colorNone;
         gameObject.SetActive(true);
 
+        // A fade still running would fight this one (a fade-out would then hide the overlay).
+        StopAllCoroutines();
         StartCoroutine(FadingIE(TIME, true));
     }
     public void FadeOut(float TIME)
@@ -32,6 +34,7 @@ public class LoadingAnim : MonoBehaviour
         {
             this.gameObject.SetActive(true);
         }
+        StopAllCoroutines();
         StartCoroutine(FadingIE(TIME, false));
     }
 
@@ -53,7 +56,7 @@ public class LoadingAnim : MonoBehaviour
                 img2.color = img1.color;
 
             }
-            t += Time.fixedDeltaTime;
+            t += Time.unscaledDeltaTime;
             yield return null;
         }
         if (IN)

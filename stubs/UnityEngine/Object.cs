@@ -219,6 +219,11 @@ namespace UnityEngine
             co.Advance();
             return co;
         }
+
+        public void StopAllCoroutines()
+        {
+            coroutines.Clear();
+        }
     }
 
     public class ScriptableObject : Object

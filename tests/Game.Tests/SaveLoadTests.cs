@@ -202,6 +202,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASaveBegunAsTheLastOneFadesOutKeepsTheSavingOverlayUp()
+        {
+            // Two story steps saving about a second apart.
+            GameObject steps = null;
+            Scenes.GameScene g = NewGame(s =>
+            {
+                steps = Scenes.Root(null, "SaveSteps", false);
+                Scenes.Child(steps, "Save").AddComponent<SaveProgress>();
+                Scenes.Child(steps, "SaveLater").AddComponent<SaveProgress>().waitTime = 1.05f;
+            });
+            Image overlay = g.savingAnim.GetComponent<Image>();
+            steps.SetActive(true);
+            Assert.True(UnityHost.RunUntil(() => overlay.gameObject.activeSelf, 1));
+            // The fade-in takes its 0.2 s.
+            UnityHost.RunSeconds(0.18f);
+            Assert.True(overlay.color.a < 1);
+            UnityHost.RunSeconds(1.4f);
+            Assert.True(overlay.gameObject.activeSelf);
+            Assert.Equal(1f, overlay.color.a);
+            Assert.True(UnityHost.RunUntil(() => !overlay.gameObject.activeSelf, 1));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void ASecondNewGameInOneRunSavesAndLoadsOnlyItsOwnPosts()
         {
             Scenes.GameScene g = NewGame(World);
