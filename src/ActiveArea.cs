@@ -205,6 +205,8 @@ public class ActiveArea : MonoBehaviour
             _goIcon.transform.localScale = new Vector3(min, min, min);
         }
         
+        // A tween cut off by the disable never clears anim itself, and the next would wait on it.
+        anim = false;
     }
     void OnEnable()
     {

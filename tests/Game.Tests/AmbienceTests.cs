@@ -405,6 +405,16 @@ namespace Game.Tests
             Assert.True(g.radio.audisS.isPlaying);
             Assert.True(screen.activeSelf);
             Assert.Same(soundOff, icons.Icon.GetComponent<SpriteRenderer>().sprite);
+
+            // Held while stepping out of the area and back in: the press lands as the icon pops
+            // back in, and the icon still returns.
+            UnityHost.MouseDown(0);
+            UnityHost.RunSeconds(0.6f);
+            Walk("Vertical", -1, 0.4f);
+            Walk("Vertical", 1, 0.4f);
+            Assert.False(g.radio.canPress);
+            UnityHost.MouseUp(0);
+            Assert.True(UnityHost.RunUntil(() => g.radio.canPress && icons.gameObject.activeSelf, 3));
             Assert.Empty(errors);
         }
 
