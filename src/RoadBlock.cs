@@ -48,11 +48,11 @@ public class RoadBlock : MonoBehaviour
         GameObject goP = GameObject.Find("Player");
         //move player
         goP.GetComponent<NavMeshAgent>().enabled = false;
-        // Toggling the agent resets it, so it does not hold the player at the old spot when the
-        // position is set below.
-        goP.GetComponent<NavMeshAgent>().enabled = true;
         // Height is always set to 2, whatever the target's own y.
         goP.transform.position = new Vector3(goAppearHere.position.x, 2f, goAppearHere.position.z);
+        // The agent is off while the position is set and comes back on at the new spot, so it
+        // does not hold the player at the old one.
+        goP.GetComponent<NavMeshAgent>().enabled = true;
 
         GameObject goC = goP.transform.GetChild(0).gameObject;
        
