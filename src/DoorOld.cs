@@ -226,13 +226,16 @@ public class DoorOld : MonoBehaviour
 		if (_type == 1)
 		{
 			RotY = goDoor.transform.localEulerAngles.y;
+			// localEulerAngles.y runs 0..360; above 180 it is read as negative, so a negative
+			// openLimit can be reached.
+			if (RotY > 180) RotY -= 360;
 			_move = RotY;
 		}
 		else if (_type == 2)
 		{
-			// This reads the rotation quaternion's x component rather than an Euler angle, unlike
-			// the Y case.
-			RotX = goDoor.transform.rotation.x;
+			// The turn about X in degrees, signed, read from the local rotation (the door turns about
+			// X alone), so it can reach an openLimit in degrees such as 90 or a negative one.
+			RotX = 2 * Mathf.Atan2(goDoor.transform.localRotation.x, goDoor.transform.localRotation.w) * Mathf.Rad2Deg;
 			_move = RotX;
 		}
 		else if (_type == 3)
