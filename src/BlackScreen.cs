@@ -54,9 +54,7 @@ public class BlackScreen : MonoBehaviour
                 img.color = Color.Lerp(colorFull, colorNone, t / TIME);
 
             }
-            // Steps by fixedDeltaTime while yielding once per frame, so the real duration changes
-            // with frame rate.
-            t += Time.fixedDeltaTime;
+            t += Time.unscaledDeltaTime;
             yield return null;
         }
         if (IN)

@@ -50,11 +50,11 @@ public class FollowMagpie : MonoBehaviour
             // player
             pToMag = Quaternion.LookRotation(-(traPlayer.position - _traMagpie.position));
             // Only the yaw is taken for the body; the pitch goes to the child camera joint.
-            rPlayer = Quaternion.Euler(traPlayer.rotation.x, pToMag.eulerAngles.y, traPlayer.rotation.z);
+            rPlayer = Quaternion.Euler(traPlayer.eulerAngles.x, pToMag.eulerAngles.y, traPlayer.eulerAngles.z);
 
             // lookX
             pToMag = Quaternion.LookRotation(-(traLookX.position - _traMagpie.position));
-            rLookX = Quaternion.Euler(pToMag.eulerAngles.x, traLookX.localRotation.y, traLookX.localRotation.z);
+            rLookX = Quaternion.Euler(pToMag.eulerAngles.x, traLookX.localEulerAngles.y, traLookX.localEulerAngles.z);
 
             if (rPlayer.eulerAngles != Vector3.zero)
                 traPlayer.rotation = Quaternion.Slerp(traPlayer.rotation, rPlayer, rSpeed);

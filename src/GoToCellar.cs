@@ -185,14 +185,12 @@ public class GoToCellar : MonoBehaviour
         //TARGET ROTATION to look at - player
         targetLookRot = traPlayer.position - TARGET.position;
         toRot = Quaternion.LookRotation(-targetLookRot);
-        // traPlayer.rotation.x and .z are quaternion components, not angles; they go into Euler as
-        // they are.
-        toRotY = Quaternion.Euler(traPlayer.rotation.x, toRot.eulerAngles.y, traPlayer.rotation.z);
+        toRotY = Quaternion.Euler(traPlayer.eulerAngles.x, toRot.eulerAngles.y, traPlayer.eulerAngles.z);
 
         //TARGET ROTATION to look at - cam
         targetLookRot = traLookX.position - TARGET.position;
         toRot = Quaternion.LookRotation(-targetLookRot);
-        toRotX = Quaternion.Euler(toRot.eulerAngles.x, traLookX.localRotation.y, traLookX.localRotation.z);
+        toRotX = Quaternion.Euler(toRot.eulerAngles.x, traLookX.localEulerAngles.y, traLookX.localEulerAngles.z);
         
         
         // The last turn is a timed Lerp from a captured start, so it ends exactly on target after

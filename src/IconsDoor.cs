@@ -313,6 +313,8 @@ public class IconsDoor : Icons
             // The arrow group is reset to unit scale before it is shown again.
             goArrowIcon.transform.parent.transform.localScale = new Vector3(1f, 1f, 1f);
 
+            // Back from the hidden size (m00) to the size for the current aim.
+            m = aFull ? m02 : m01;
             Icon.SetActive(true);
             goAction = goHandle;
             goArrowIcon.transform.parent.gameObject.SetActive(true);

@@ -153,6 +153,7 @@ public class NegativeEnd : MonoBehaviour
             t += Time.deltaTime;            
             yield return null;            
         }
+        lookRotSpeed = 1;
         rotating = false;
         yield return null;
     }

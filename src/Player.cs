@@ -89,6 +89,11 @@ public class Player : MonoBehaviour
 
     public void ItemInteraction()
     {
+        // A release ends the hold, also one whose object is no longer aimed at.
+        if (Input.GetMouseButtonUp(0))
+        {
+            holdKeyDownStartTime = 0;
+        }
         if (canInterract)
         {
 

@@ -93,6 +93,11 @@ public class Saw_CutScene : MonoBehaviour
             GameController.gameCtrl.UnlockTheCamera();
         }
         Debug.Log("CUTSCENE ENDS");
+        // Pausing stays blocked until the save begun above has finished.
+        while (SaveTheGame.saveGame.saving)
+        {
+            yield return null;
+        }
         if (gc.noPause == true)
         {
             gc.noPause = false;
