@@ -31,7 +31,7 @@ public class NixFirstTime : MonoBehaviour
     private GameObject _goSaveIfNoPosts;
 
     /// <summary>
-    /// Unused in the shown code.
+    /// Unused.
     /// </summary>
     private float distance = 8f;
 

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 17, 18 and 19: location ambience and footsteps, time of day and sky, the radio.</summary>
+    /// <summary>Location ambience and footsteps, time of day and sky, the radio.</summary>
     public class AmbienceTests : GameTest
     {
         /// <summary>A new game through the opening, the third post shared and the phone closed.</summary>

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The save files, and the scripts the build adds (CheckIfLooking, UpdatePlotSteps, UpdateLookUi).</summary>
+    /// <summary>The save files, and the scripts CheckIfLooking, UpdatePlotSteps and UpdateLookUi.</summary>
     public class BuildTests : GameTest
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 9, 10 and 11: comments, answers and likes on a post the player has published.</summary>
+    /// <summary>Comments, answers and likes on a post the player has published.</summary>
     public class CommentsTests : GameTest
     {
         /// <summary>The opening posts' comments stay unseen on the badge: their threads are never opened.</summary>

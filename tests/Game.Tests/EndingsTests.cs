@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 28 and 29: both endings from EndScene to the main menu, and the demo's end of the road.</summary>
+    /// <summary>Both endings from EndScene to the main menu, and the demo's end of the road.</summary>
     public class EndingsTests : GameTest
     {
         private GameObject endScene, posEnd, negEnd, nix, splash, bars, endPost, mainPost, diary;

@@ -8,8 +8,9 @@ using static UnityEngine.UnityHost;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 14 and 15 by the player's aim and mouse. The test objects stand ahead (+z, eye height
-    /// 1.7) past the scene's own key 1; the player walks up to them.
+    /// Picking up keys, unlocking and pulling doors, by the player's aim and mouse. The test
+    /// objects stand ahead (+z, eye height 1.7) past the scene's own key 1; the player walks up
+    /// to them.
     /// </summary>
     public class KeysDoorsTests : GameTest
     {

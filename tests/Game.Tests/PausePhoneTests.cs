@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 5 and 6: pause, the pause menu and back to the main menu; the phone.</summary>
+    /// <summary>Pause, the pause menu and back to the main menu; the phone.</summary>
     public class PausePhoneTests : GameTest
     {
         private readonly List<string> logs = new List<string>();

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 7 and 8: compose and publish a post from a world object and from a look-closer page.</summary>
+    /// <summary>Composing and publishing a post from a world object and from a look-closer page.</summary>
     public class PostingTests : GameTest
     {
         private const string OptionOne = "A photo for Friend One, option one";

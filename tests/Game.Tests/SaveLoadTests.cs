@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 3 and 4: save the game, and load it from the main menu.</summary>
+    /// <summary>Saving the game, and loading it from the main menu.</summary>
     public class SaveLoadTests : GameTest
     {
         private string Saves { get { return dataPath + SaveLoadObjs.savesFolder; } }

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 1 and 2: the main menu, and a new game through the opening.</summary>
+    /// <summary>The main menu, and a new game through the opening.</summary>
     public class StartTests : GameTest
     {
         private static Scenes.MenuScene OpenMenu()

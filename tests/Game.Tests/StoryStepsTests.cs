@@ -10,7 +10,7 @@ using H = UnityEngine.UnityHost;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 24-27: the cellar descent, the road block, the garden and tree cutscenes, the story steps.</summary>
+    /// <summary>The cellar descent, the road block, the garden and tree cutscenes, the story steps.</summary>
     public class StoryStepsTests : GameTest
     {
         /// <summary>A new game; the third opening post shared and the phone closed.</summary>

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 12, 13 and 16: walk and look, interaction prompts and cursor, look closer.</summary>
+    /// <summary>Walking and looking, interaction prompts and the cursor, looking closer.</summary>
     public class WalkLookTests : GameTest
     {
         // The test's objects: ActionGrp / (ActiveArea, PassiveArea, Look / (LookThis, Icons)), the page, cursor icons.

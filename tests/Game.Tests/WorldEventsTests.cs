@@ -7,7 +7,7 @@ using static UnityEngine.UnityHost;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 20-23: the magpie, Nix, Nakki and the small events, driven by walking and looking.</summary>
+    /// <summary>The magpie, Nix, Nakki and the small events, driven by walking and looking.</summary>
     public class WorldEventsTests : GameTest
     {
         private static readonly Vector3 B = new Vector3(30, 0, 0);
