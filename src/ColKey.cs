@@ -14,7 +14,7 @@ public class ColKey : Collectable
         // Needs an object named Canvas with a Panel_Inventory child holding an Inventory.
         GameObject.Find("Canvas").transform.Find("Panel_Inventory").GetComponent<Inventory>().AddKey(keyClass);
         GameController.gameCtrl.pocketSound.PlaySound();
-        KeyFound(objectName.name.ToString());
+        KeyFound(objectName.name);
         if (_goToActivate != null)
         {
             if (!_goToActivate.activeSelf)

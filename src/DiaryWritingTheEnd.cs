@@ -79,7 +79,7 @@ public class DiaryWritingTheEnd : MonoBehaviour
         {
             // The full text with every paragraph ending in "<br>" is built up front, so the layout
             // never reflows while typing.
-            currentlyAnimatedText = currentlyAnimatedText + paragraph[each_sentence].ToString() + "<br>";
+            currentlyAnimatedText = currentlyAnimatedText + paragraph[each_sentence] + "<br>";
         }
         int curAnimIndex = 0;
 

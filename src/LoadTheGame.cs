@@ -398,7 +398,7 @@ public class LoadTheGame : MonoBehaviour
                             var ps = go.GetComponent<PostCompositeStartPosts>();
                             if (ps.postImage != null)
                             {
-                                var t = ps.postImage.texture as Texture2D;
+                                var t = ps.postImage.texture;
 
                                 postPost.GetPostContent(ps.post, data.postMood, t);
                                 while (postPost.posted == false)
@@ -547,7 +547,7 @@ public class LoadTheGame : MonoBehaviour
                             }
                             else if (data.imgStatus == 1 && ps.PreSetPhoto != null)
                             {
-                                tex = ps.PreSetPhoto.texture as Texture2D;
+                                tex = ps.PreSetPhoto.texture;
                             }
 
                             postPost.GetPostContent(ps.post, data.postMood, tex);

@@ -192,7 +192,7 @@ public class PostComposite : MonoBehaviour
                 Screenshot camScreenshot = _dialogCtrl.cameraMain.GetComponent<Screenshot>();
 
                 // screenshot file name = post name + image suffix
-                camScreenshot.iFileName = post.name.ToString() +"_img";
+                camScreenshot.iFileName = post.name +"_img";
                 // The screenshot component is given this composer so it can report back to it.
                 camScreenshot.RelatedPostCompS = this;
 
@@ -415,14 +415,14 @@ public class PostComposite : MonoBehaviour
         SaveLoadObjs.totalPosts++;
         _dialogCtrl.postList.Add(post);
 
-        GameObject goRelatedComm = Instantiate(_dialogCtrl.CommentsPrefab) as GameObject; // INSTANTIATE COMMENTS GAMEOBJECT
+        GameObject goRelatedComm = Instantiate(_dialogCtrl.CommentsPrefab); // INSTANTIATE COMMENTS GAMEOBJECT
 
-        GameObject goNewPostFeed = Instantiate(_dialogCtrl.PostPrefab) as GameObject;
+        GameObject goNewPostFeed = Instantiate(_dialogCtrl.PostPrefab);
         // The same comment panel is passed to both copies: the one in the feed and the one at the
         // top of the comment thread.
         CreatePost(goNewPostFeed, _goPanelFeed, goRelatedComm, true);
 
-        GameObject goNewMainPost = Instantiate(_dialogCtrl.PostPrefab) as GameObject;
+        GameObject goNewMainPost = Instantiate(_dialogCtrl.PostPrefab);
         CreatePost(goNewMainPost, goRelatedComm, goRelatedComm, false);
 
         CreateComments(goRelatedComm, goNewPostFeed);
@@ -704,7 +704,7 @@ public class PostComposite : MonoBehaviour
     {
         createComm++;
 
-        GameObject goPSM01 = Instantiate(_dialogCtrl.CommentPrefab) as GameObject; ; // NEW POST COMMENT SUBMISSION OBJECT (BOCADILLO)
+        GameObject goPSM01 = Instantiate(_dialogCtrl.CommentPrefab); // NEW POST COMMENT SUBMISSION OBJECT (BOCADILLO)
         goPSM01.name = MESS_ID;
         goPSM01.transform.SetParent(PARENT.transform);
         // Comments start hidden; ShowComment decides when each one appears.

@@ -241,7 +241,7 @@ public class ShowComment : MonoBehaviour {
     }
 
     public void GetNextComments() {
-        Debug.Log(goThis.name.ToString() + " :: Getting Next Comments");
+        Debug.Log(goThis.name + " :: Getting Next Comments");
         _scriptPostMainFeed = goRelatedMainPost.GetComponent<PostMain>();
         _scriptPostMainFeed.AddToCommentAmount();
         _scriptPostMainComm = goCommParent.transform.GetChild(1).gameObject.GetComponent<PostMain>();
@@ -250,7 +250,7 @@ public class ShowComment : MonoBehaviour {
         // Comments flagged SEEN or answers raise no notification, and CommentIsSeen skips the
         // matching decrement for SEEN, so the counts stay balanced.
         if (!thisIsAnswer && !showRule.Contains("SEEN")) {
-            Debug.Log(goThis.name.ToString() + " :: is making a notification!!");
+            Debug.Log(goThis.name + " :: is making a notification!!");
             dialogCtrl.PhoneCommNotification(true);
             _scriptPostMainFeed.PostCommNotification(true); //substract to the message after the question is seen
             _scriptPostMainComm.PostCommNotification(true);
