@@ -353,13 +353,7 @@ public class DialogCtrl : MonoBehaviour
         GameController.gameCtrl.HideTheCursor();
         SetButtonInteractive(BUTT1, BUTT2, BUTT3, false);
 
-        string _cont = CONTENT;
-        TextMeshProUGUI _container = CONTAINER;
-        Button _butt1 = BUTT1;
-        Button _butt2 = BUTT2;
-        Button _butt3 = BUTT3;
-
-        StartCoroutine(TypewriteIE(PC_POSTING, SC_REPLY, _cont, _container, _butt1, _butt2, _butt3));
+        StartCoroutine(TypewriteIE(PC_POSTING, SC_REPLY, CONTENT, CONTAINER, BUTT1, BUTT2, BUTT3));
     }
 
     IEnumerator TypewriteIE(PostComposite PC, ShowComment SC, string TXT, TextMeshProUGUI CONT,
@@ -511,8 +505,7 @@ public class DialogCtrl : MonoBehaviour
 
     public void PhoneScreenButtonTop(RectTransform rectTransform)
     {
-        RectTransform _transOfScroll = rectTransform;
-        StartCoroutine(ScrollingToTopIE(_transOfScroll));
+        StartCoroutine(ScrollingToTopIE(rectTransform));
     }
 
     IEnumerator ScrollingToTopIE(RectTransform RT)

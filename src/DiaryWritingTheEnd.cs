@@ -74,7 +74,6 @@ public class DiaryWritingTheEnd : MonoBehaviour
     IEnumerator WriteIE()
     {
         string currentlyAnimatedText = "";
-        string animTextCombined = "";
         for (int each_sentence = 0; each_sentence < paragraph.Count; each_sentence++)
         {
             // The full text with every paragraph ending in "<br>" is built up front, so the layout
@@ -97,8 +96,7 @@ public class DiaryWritingTheEnd : MonoBehaviour
                 tmpField.text = currentlyAnimatedText;
                 // Typewriter effect: a transparent colour tag is inserted at the cursor index, so
                 // only text before it is visible. Example: with "Hi<br>", index 1 shows "H".
-                animTextCombined = tmpField.text.Insert(curAnimIndex, "<color=#00000000>");
-                tmpField.text = animTextCombined;
+                tmpField.text = tmpField.text.Insert(curAnimIndex, "<color=#00000000>");
                 yield return new WaitForSeconds(Random.Range(0.025f, 0.04f));
             }
             // Skips the four characters of "<br>" so the cursor lands at the start of the next

@@ -290,10 +290,9 @@ public class Door : MonoBehaviour
 	/// </summary>
 	void DeleteActionGrpAndIcons()
 	{
-		GameObject goDoor = gameObject;
-		for (int i = 0; i < goDoor.transform.childCount; i++)
+		for (int i = 0; i < transform.childCount; i++)
 		{
-			GameObject goChild = goDoor.transform.GetChild(i).gameObject;
+			GameObject goChild = transform.GetChild(i).gameObject;
 			if (goChild.name.Contains("grpAction"))
 			{
 
@@ -306,10 +305,9 @@ public class Door : MonoBehaviour
 
 	void ActionAreaOnOff(bool BOOL)
 	{
-		GameObject goDoor = gameObject;
-		for (int i = 0; i < goDoor.transform.childCount; i++)
+		for (int i = 0; i < transform.childCount; i++)
 		{
-			GameObject goChild = goDoor.transform.GetChild(i).gameObject;
+			GameObject goChild = transform.GetChild(i).gameObject;
 			if (goChild.name.Contains("grpAction"))
 			{
 				if (BOOL == false)

@@ -107,33 +107,30 @@ public class Likes : MonoBehaviour
         int maxL = 0;
         int addL = 0;
 
-        LikeAmounts LAGO = LA;
         int infoPlace = 0;
 
         // Matched by object name; with duplicate names the last entry wins, and with no match
         // entry 0 is updated.
-        for (int i = 0; i < LAGO.likeInfos.Count; i++)
+        for (int i = 0; i < LA.likeInfos.Count; i++)
         {
-            if (LAGO.likeInfos[i].goName == GO.name)
+            if (LA.likeInfos[i].goName == GO.name)
             {
-                nowL = LAGO.likeInfos[i].likesNow;
-                totalL = LAGO.likeInfos[i].likesTotal;
+                nowL = LA.likeInfos[i].likesNow;
+                totalL = LA.likeInfos[i].likesTotal;
                 infoPlace = i;
             }
         }
 
 
 
-        GameObject LGO01 = LIKEOBJ01;
-        TextMeshProUGUI Likes01TMPro = LGO01.GetComponent<TextMeshProUGUI>();
+        TextMeshProUGUI Likes01TMPro = LIKEOBJ01.GetComponent<TextMeshProUGUI>();
 
 
         TextMeshProUGUI Likes02TMPro = null;
 
         if (LIKEOBJ02 != null)
         {
-            GameObject LGO02 = LIKEOBJ02;
-            Likes02TMPro = LGO02.GetComponent<TextMeshProUGUI>();
+            Likes02TMPro = LIKEOBJ02.GetComponent<TextMeshProUGUI>();
         }
 
 
@@ -176,7 +173,7 @@ public class Likes : MonoBehaviour
                     nowL = totalL;
                 }
 
-                LAGO.likeInfos[infoPlace].likesNow = nowL;
+                LA.likeInfos[infoPlace].likesNow = nowL;
                 Likes01TMPro.text = nowL.ToString();
 
                 if (LIKEOBJ02 != null)
@@ -233,7 +230,7 @@ public class Likes : MonoBehaviour
                         nowL = totalL;
                     }
 
-                    LAGO.likeInfos[infoPlace].likesNow = nowL;
+                    LA.likeInfos[infoPlace].likesNow = nowL;
                     
                     Likes01TMPro.text = nowL.ToString();
 
@@ -288,7 +285,7 @@ public class Likes : MonoBehaviour
                     nowL = totalL;
                 }
 
-                LAGO.likeInfos[infoPlace].likesNow = nowL;
+                LA.likeInfos[infoPlace].likesNow = nowL;
                 
                 Likes01TMPro.text = nowL.ToString();
 

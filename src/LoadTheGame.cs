@@ -218,8 +218,7 @@ public class LoadTheGame : MonoBehaviour
         #endregion
         
         #region Skies, Grounds & Timeofday & location
-        var guac = GameObject.Find("AudioManager");
-        var audioCtrl = guac.GetComponent<AudioCtrl>();
+        var audioCtrl = GameObject.Find("AudioManager").GetComponent<AudioCtrl>();
 
         //set timeofday as in saved version
         audioCtrl.SetTimeOfTheDay(data.time);
@@ -363,8 +362,7 @@ public class LoadTheGame : MonoBehaviour
 
         for (int i = 0; i < SaveLoadObjs.totalPosts; i++)
         {
-            int count = i+1;                
-            PostData data = SaveSystem.LoadPost(count);
+            PostData data = SaveSystem.LoadPost(i + 1);
 
             #region filters out the dublicates
             bool safeToPost = true;
@@ -717,9 +715,7 @@ public static class SaveSystem
 
     public static PostData LoadPost(int PostNumber)
     {
-        string s = PostNumber.ToString();
-
-        string PostName = SaveLoadObjs.postFile + s + ".fun";
+        string PostName = SaveLoadObjs.postFile + PostNumber + ".fun";
         string path = Application.persistentDataPath + SaveLoadObjs.savesFolder + PostName;
         Debug.Log("getting file ::"+path);
             

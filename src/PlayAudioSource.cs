@@ -17,8 +17,7 @@ public class PlayAudioSource : MonoBehaviour
 
     IEnumerator Wait()
     {
-        Vector2 waitTime = new Vector2(Random.Range(_waitTime.x, _waitTime.y), 0);
-        yield return new WaitForSeconds(waitTime.x);
+        yield return new WaitForSeconds(Random.Range(_waitTime.x, _waitTime.y));
 
         if(playDoorMove) {
             doorMoveAudio.DoorMoveSound(goParentMover, sound);

@@ -216,8 +216,7 @@ public class Post : ScriptableObject
                     else if (textLine.Contains("* BOOL"))
                     {
                         // The flag is kept with every asterisk and space removed.
-                        string tL =  textLine.Replace("*", "").Replace(" ", "");
-                        listBools.Add(tL);
+                        listBools.Add(textLine.Replace("*", "").Replace(" ", ""));
                     }
 
                     else if(textLine.Contains("* HasImg: Y"))

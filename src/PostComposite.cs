@@ -337,16 +337,15 @@ public class PostComposite : MonoBehaviour
             // each other within one message.
             if(messText.Contains(pNameC))
             {
-                string messText2 = messText.Replace(pNameC, pNameB);
-                messText = messText2;
+                messText = messText.Replace(pNameC, pNameB);
 
                 if(OPTION == 1)
                 {
-                    _postTextOpt01 = messText2;
+                    _postTextOpt01 = messText;
                 }
                 else if(OPTION == 2)
                 {
-                    _postTextOpt02 = messText2;
+                    _postTextOpt02 = messText;
                 }
             }
         }
@@ -690,8 +689,7 @@ public class PostComposite : MonoBehaviour
             if(PanelCOMMENTS.transform.childCount > 2)
             {
                 // part of the algorithm that shows the 1st comment
-                GameObject goTemp = PanelCOMMENTS.transform.GetChild(2).gameObject;
-                goTemp.GetComponent<ShowComment>().ShowMoment();
+                PanelCOMMENTS.transform.GetChild(2).gameObject.GetComponent<ShowComment>().ShowMoment();
             }
 
     commentsCreated = true;

@@ -99,7 +99,6 @@ public class PostCompositeStartPosts : MonoBehaviour
         // Only the first top-level entry of listPost1 is used as the post text, so the list must
         // not be empty.
         _postTextOpt01 = post.listPost1[0].commDetiles.text;
-        string _postOpt01 = _postTextOpt01;
 
         //replace 0000 with character's full name //Character full name should have "X_0000" at the beginning 
         for (int i = 0; i < _characters.charList.Count; i++)
@@ -111,10 +110,9 @@ public class PostCompositeStartPosts : MonoBehaviour
             // The first 4 characters are kept as the placeholder looked for in the text. For
             // "X_0000 Name" that gives placeholder "X_00" and display name "Name".
             string detectionName = fullName.Remove(4);
-            if(_postOpt01.Contains(detectionName))
+            if(_postTextOpt01.Contains(detectionName))
             {
-                _postOpt01 = _postOpt01.Replace(detectionName, shortName);
-                _postTextOpt01 = _postOpt01;
+                _postTextOpt01 = _postTextOpt01.Replace(detectionName, shortName);
             }
         }
         

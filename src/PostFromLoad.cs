@@ -204,40 +204,39 @@ public class PostFromLoad : MonoBehaviour
         PanelCOMMENTS.name = "c" + post.pId;
         PanelCOMMENTS.transform.SetParent(_goPanelComm.transform);
 
-        List<Post.ComL00> ComLev00 = postChain;
-        for (int i1 = 0; i1 < ComLev00[0].comL01.Count; i1++)
+        for (int i1 = 0; i1 < postChain[0].comL01.Count; i1++)
         {
-            string commentT = ComLev00[0].comL01[i1].commDetiles.text;
-            string commentID = ComLev00[0].comL01[i1].commDetiles.cId;
-            string commentS = ComLev00[0].comL01[i1].commDetiles.showCondition;
-            bool commentC = ComLev00[0].comL01[i1].commDetiles.canCom;
-            bool commentA = ComLev00[0].comL01[i1].commDetiles.isAnswer;
-            int comLev = ComLev00[0].comL01[i1].comLevel;
-            string uName = ComLev00[0].comL01[i1].commDetiles.userCode;
-            string likes = ComLev00[0].comL01[i1].commDetiles.likes;
+            string commentT = postChain[0].comL01[i1].commDetiles.text;
+            string commentID = postChain[0].comL01[i1].commDetiles.cId;
+            string commentS = postChain[0].comL01[i1].commDetiles.showCondition;
+            bool commentC = postChain[0].comL01[i1].commDetiles.canCom;
+            bool commentA = postChain[0].comL01[i1].commDetiles.isAnswer;
+            int comLev = postChain[0].comL01[i1].comLevel;
+            string uName = postChain[0].comL01[i1].commDetiles.userCode;
+            string likes = postChain[0].comL01[i1].commDetiles.likes;
             CreateComment(commentID, PanelCOMMENTS, commentT, commentS, commentC, commentA, comLev, PanelMainPOST, uName, likes);
 
-            for (int i2 = 0; i2 < ComLev00[0].comL01[i1].comL02.Count; i2++)
+            for (int i2 = 0; i2 < postChain[0].comL01[i1].comL02.Count; i2++)
             {
-                commentT = ComLev00[0].comL01[i1].comL02[i2].commDetiles.text;
-                commentID = ComLev00[0].comL01[i1].comL02[i2].commDetiles.cId;
-                commentS = ComLev00[0].comL01[i1].comL02[i2].commDetiles.showCondition;
-                commentC = ComLev00[0].comL01[i1].comL02[i2].commDetiles.canCom;
-                commentA = ComLev00[0].comL01[i1].comL02[i2].commDetiles.isAnswer;
-                comLev = ComLev00[0].comL01[i1].comL02[i2].comLevel;
-                uName = ComLev00[0].comL01[i1].comL02[i2].commDetiles.userCode;
-                likes = ComLev00[0].comL01[i1].comL02[i2].commDetiles.likes;
+                commentT = postChain[0].comL01[i1].comL02[i2].commDetiles.text;
+                commentID = postChain[0].comL01[i1].comL02[i2].commDetiles.cId;
+                commentS = postChain[0].comL01[i1].comL02[i2].commDetiles.showCondition;
+                commentC = postChain[0].comL01[i1].comL02[i2].commDetiles.canCom;
+                commentA = postChain[0].comL01[i1].comL02[i2].commDetiles.isAnswer;
+                comLev = postChain[0].comL01[i1].comL02[i2].comLevel;
+                uName = postChain[0].comL01[i1].comL02[i2].commDetiles.userCode;
+                likes = postChain[0].comL01[i1].comL02[i2].commDetiles.likes;
                 CreateComment(commentID, PanelCOMMENTS, commentT, commentS, commentC, commentA, comLev, PanelMainPOST, uName, likes);
 
-                for (int i3 = 0; i3 < ComLev00[0].comL01[i1].comL02[i2].comL03.Count; i3++)
+                for (int i3 = 0; i3 < postChain[0].comL01[i1].comL02[i2].comL03.Count; i3++)
                 {
-                    commentT = ComLev00[0].comL01[i1].comL02[i2].comL03[i3].commDetiles.text;
-                    commentID = ComLev00[0].comL01[i1].comL02[i2].comL03[i3].commDetiles.cId;
-                    commentS = ComLev00[0].comL01[i1].comL02[i2].comL03[i3].commDetiles.showCondition;
-                    commentA = ComLev00[0].comL01[i1].comL02[i2].comL03[i3].commDetiles.isAnswer;
-                    comLev = ComLev00[0].comL01[i1].comL02[i2].comL03[i3].comLevel;
-                    uName = ComLev00[0].comL01[i1].comL02[i2].comL03[i3].commDetiles.userCode;
-                    likes = ComLev00[0].comL01[i1].comL02[i2].comL03[i3].commDetiles.likes;
+                    commentT = postChain[0].comL01[i1].comL02[i2].comL03[i3].commDetiles.text;
+                    commentID = postChain[0].comL01[i1].comL02[i2].comL03[i3].commDetiles.cId;
+                    commentS = postChain[0].comL01[i1].comL02[i2].comL03[i3].commDetiles.showCondition;
+                    commentA = postChain[0].comL01[i1].comL02[i2].comL03[i3].commDetiles.isAnswer;
+                    comLev = postChain[0].comL01[i1].comL02[i2].comL03[i3].comLevel;
+                    uName = postChain[0].comL01[i1].comL02[i2].comL03[i3].commDetiles.userCode;
+                    likes = postChain[0].comL01[i1].comL02[i2].comL03[i3].commDetiles.likes;
                     // Level-three entries have no canCom read here, so commentC still holds the
                     // value from their level-two parent.
                     CreateComment(commentID, PanelCOMMENTS, commentT, commentS, commentC, commentA, comLev, PanelMainPOST, uName, likes);

@@ -79,15 +79,14 @@ public class LikesData {
     public string[] playerLikes;
 
     public LikesData(SaveLoadObjs slo) {
-        GameObject _goCommentFeed = slo.goCommentFeed;
         List<string> likeGoNameTEMP = new List<string>() { };
         List<int> likesTotalTEMP = new List<int>() { };
         List<int> likesNowTEMP = new List<int>() { };
 
         // Every child of the comment feed must have a LikeAmounts component; the three arrays stay
         // parallel, one entry per like info, in child order.
-        for (int i = 0; i < _goCommentFeed.transform.childCount; i++) {
-            GameObject child = _goCommentFeed.transform.GetChild(i).gameObject;
+        for (int i = 0; i < slo.goCommentFeed.transform.childCount; i++) {
+            GameObject child = slo.goCommentFeed.transform.GetChild(i).gameObject;
             LikeAmounts thisLikeAmounts = child.GetComponent<LikeAmounts>();
             for (int y = 0; y < thisLikeAmounts.likeInfos.Count; y++) {
                 likeGoNameTEMP.Add(thisLikeAmounts.likeInfos[y].goName);

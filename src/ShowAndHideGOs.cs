@@ -19,8 +19,7 @@ public class ShowAndHideGOs : MonoBehaviour
         // With noWait set, the swap happens inside Start, since the coroutine runs synchronously
         // up to its first yield.
         if(!noWait) {
-            Vector2 waitTime = new Vector2(Random.Range(_waitTime.x, _waitTime.y), 0);
-            yield return new WaitForSeconds(waitTime.x);
+            yield return new WaitForSeconds(Random.Range(_waitTime.x, _waitTime.y));
         }
 
         for (int i = 0; i < _goHide.Length; i++)
