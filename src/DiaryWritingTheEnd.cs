@@ -87,9 +87,9 @@ public class DiaryWritingTheEnd : MonoBehaviour
         for (int each_sentence = 0; each_sentence < paragraph.Count; each_sentence++)
         {
             pause = false;
-            int paragraphWordCount = paragraph[each_sentence].Length;
+            int paragraphLength = paragraph[each_sentence].Length;
             int currentPlace = 0;
-            while (paragraphWordCount > currentPlace)
+            while (paragraphLength > currentPlace)
             {
                 currentPlace++;
                 curAnimIndex++;

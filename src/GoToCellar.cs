@@ -23,7 +23,7 @@ public class GoToCellar : MonoBehaviour
     private float speed = 1f;
     private bool lookLadders = true;
     private Transform traLookX;
-    private int wpAmount;
+    private int lastWp;
     private int wpIndex;
     private bool move = false;
     private Vector3 wpPos;
@@ -53,9 +53,9 @@ public class GoToCellar : MonoBehaviour
         traLookX = traPlayer.GetChild(0).gameObject.transform;
 
         //get last index of array
-        wpAmount = wp.Length - 1;
+        lastWp = wp.Length - 1;
 
-        // Must run after wpAmount is set, because the closest-waypoint search reads it.
+        // Must run after lastWp is set, because the closest-waypoint search reads it.
         TakeControlOfPlayer();
 
         footsteps.gameObject.SetActive(true);
@@ -88,7 +88,7 @@ public class GoToCellar : MonoBehaviour
 
         // The last waypoint is never picked as the start, so the walk always covers at least one
         // step; with a single waypoint the loop does not run and index 0 is used.
-        for (int i = 0; i < wpAmount; i++)
+        for (int i = 0; i < lastWp; i++)
         {
             dist = Vector3.Distance(traPlayer.position, wp[i].transform.position);
             if (dist < distOld)
@@ -106,11 +106,11 @@ public class GoToCellar : MonoBehaviour
     private void Move()
     {
         // STEP 01 - move towards wp list      
-        if (wpIndex <= wpAmount)
+        if (wpIndex <= lastWp)
         {
-            // Must stay in range: wpIndex can reach wpAmount + 1, but this branch only runs while
-            // wpIndex <= wpAmount.
-            disToEnd = Vector3.Distance(traPlayer.position, wp[wpAmount].transform.position);
+            // Must stay in range: wpIndex can reach lastWp + 1, but this branch only runs while
+            // wpIndex <= lastWp.
+            disToEnd = Vector3.Distance(traPlayer.position, wp[lastWp].transform.position);
             wpPos = wp[wpIndex].transform.position;
             if (lookLadders == true)
             {
@@ -123,7 +123,7 @@ public class GoToCellar : MonoBehaviour
             // would reach or pass it.
             if (traPlayer.position == wpPos)
             {
-                if (wpIndex <= wpAmount)
+                if (wpIndex <= lastWp)
                 {
                     wpIndex += 1;
                 }

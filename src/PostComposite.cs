@@ -325,19 +325,19 @@ public class PostComposite : MonoBehaviour
 
             string pName = _characters.charList[i].userProfName;
 
-            // pNameB is the profile name without its first seven characters and pNameC is only its
-            // first four, so every profile name must be at least seven characters long or Remove
-            // throws ArgumentOutOfRangeException.
-            string pNameB = pName.Remove(0, 7);
+            // shortName is the profile name without its first seven characters and detectionName is
+            // only its first four, so every profile name must be at least seven characters long or
+            // Remove throws ArgumentOutOfRangeException.
+            string shortName = pName.Remove(0, 7);
 
-            string pNameC = pName.Remove(4);
+            string detectionName = pName.Remove(4);
 
             // Each match replaces every occurrence of the four-character code with the display
             // name, and later characters see the already-replaced text, so replacements build on
             // each other within one message.
-            if(messText.Contains(pNameC))
+            if(messText.Contains(detectionName))
             {
-                messText = messText.Replace(pNameC, pNameB);
+                messText = messText.Replace(detectionName, shortName);
 
                 if(OPTION == 1)
                 {
@@ -771,21 +771,21 @@ public class PostComposite : MonoBehaviour
             string pName = _characters.charList[i].userProfName;
 
             // Same seven-character rule as in NamecodeCheck: a shorter profile name throws here.
-            string pNameB = pName.Remove(0, 7);
+            string shortName = pName.Remove(0, 7);
 
             // Contains rather than equality, so a user code that is a substring of several profile
             // names takes the last matching character in the list.
             if(pName.Contains(UNAME))
             {
-                SC01.commUName = pNameB;
+                SC01.commUName = shortName;
                 SC01.profPhoto = _characters.charList[i].userProfImg;
             }
 
-            string pNameC = pName.Remove(4);
+            string detectionName = pName.Remove(4);
 
-            if(messText.Contains(pNameC))
+            if(messText.Contains(detectionName))
             {
-                messText = messText.Replace(pNameC, pNameB);
+                messText = messText.Replace(detectionName, shortName);
             }
 
             // Assigned on every pass, so after the loop commentText holds the message with all

@@ -186,11 +186,11 @@ public class PostCompositeStartPosts : MonoBehaviour
         POSTOBJ.name = "p" + post.pId;
         POSTOBJ.transform.SetParent(PARENT.transform);
 
-        // In CreatePost, "TextOnly" is used for the photo caption and "TextImg" for text-only
-        // posts. PostMain also sizes by these names, so keep the two files in step.
+        // In CreatePost, "TextImg" is the photo caption and "TextOnly" the text of a post without
+        // a photo. PostMain also sizes by these names, so keep the two files in step.
         GameObject goPostImg = POSTOBJ.transform.Find("PostImg").gameObject;
-        GameObject goTxtImg = POSTOBJ.transform.Find("TextOnly").gameObject;
-        GameObject goTxtOnlyAnyway = POSTOBJ.transform.Find("TextImg").gameObject;
+        GameObject goTxtOnly = POSTOBJ.transform.Find("TextOnly").gameObject;
+        GameObject goTxtImg = POSTOBJ.transform.Find("TextImg").gameObject;
 
         PostMain tmpPostMainComp = POSTOBJ.GetComponent<PostMain>();
         tmpPostMainComp.relatedCommPanel = COMMENTPANEL;
@@ -201,7 +201,7 @@ public class PostCompositeStartPosts : MonoBehaviour
         {
             //has photo
             RawImage rImagePhoto = goPostImg.GetComponent<RawImage>();
-            TextMeshProUGUI tmpTxtTxtImg = goTxtOnlyAnyway.GetComponent<TextMeshProUGUI>();
+            TextMeshProUGUI tmpTxtTxtImg = goTxtImg.GetComponent<TextMeshProUGUI>();
             
             // postImage must be set whenever the post data says it has an image, or this line
             // throws.
@@ -210,19 +210,19 @@ public class PostCompositeStartPosts : MonoBehaviour
             tmpTxtTxtImg.text = _postTextOpt01;
 
             goPostImg.SetActive(true);
-            goTxtOnlyAnyway.SetActive(true);
-            goTxtImg.SetActive(false);
+            goTxtImg.SetActive(true);
+            goTxtOnly.SetActive(false);
         }
         else
         {
             //no photo
-            TextMeshProUGUI tmpTxtTxtOnly = goTxtImg.GetComponent<TextMeshProUGUI>();
+            TextMeshProUGUI tmpTxtTxtOnly = goTxtOnly.GetComponent<TextMeshProUGUI>();
 
             tmpTxtTxtOnly.text = _postTextOpt01;
 
             goPostImg.SetActive(false);
-            goTxtOnlyAnyway.SetActive(false);
-            goTxtImg.SetActive(true);
+            goTxtImg.SetActive(false);
+            goTxtOnly.SetActive(true);
         }
 
         // Index 1 places the newest post directly after the first child of the parent, ahead of

@@ -101,7 +101,7 @@ public class PostMain : MonoBehaviour
 
         float sizeDeltaY = RectPostImg.sizeDelta.y;
         float textOnlyPreHeight = tmpTxtText.preferredHeight;
-        float textOnlyAnyHeight = tmpTxtTxtOnAny.preferredHeight;
+        float textOnAnyPreHeight = tmpTxtTxtOnAny.preferredHeight;
         float txtCommPreHeight = goTxtComm.GetComponent<TextMeshProUGUI>().preferredHeight;
         float txtLikePreHeight = goLikes.GetComponent<TextMeshProUGUI>().preferredHeight;
 
@@ -117,7 +117,7 @@ public class PostMain : MonoBehaviour
         }
         else if (goPostImg.activeSelf && !inFeed)
         {
-            preferedHeight = sizeDeltaY + textOnlyAnyHeight + txtLikePreHeight + sizeDeltaBonus;
+            preferedHeight = sizeDeltaY + textOnAnyPreHeight + txtLikePreHeight + sizeDeltaBonus;
         }
         else if (!goPostImg.activeSelf && inFeed)
         {

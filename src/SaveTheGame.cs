@@ -90,13 +90,13 @@ public class SaveTheGame : MonoBehaviour
     {
         // Numbering starts below the total so the unsaved posts take the last numbers. With a
         // total of 10 and 3 unsaved posts, they are saved as "8", "9" and "10".
-        int totalPosts = SaveLoadObjs.totalPosts - slo.postedPosts.Count;
+        int postNumber = SaveLoadObjs.totalPosts - slo.postedPosts.Count;
         if(slo.postedPosts.Count > 0)
         {
             for(int i = 0; i < slo.postedPosts.Count; i++)
             {
-                totalPosts++;
-                string saveNewPostNumber = totalPosts.ToString();
+                postNumber++;
+                string saveNewPostNumber = postNumber.ToString();
                 Debug.Log(slo.postedPosts[i].place);
                 SaveSystem.SavePost(slo.postedPosts[i].place, slo.postedPosts[i].mood, saveNewPostNumber, slo.postedPosts[i].texture, slo.postedPosts[i].imgStatus);
             }
