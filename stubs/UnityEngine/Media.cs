@@ -67,7 +67,9 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
+        internal string stateName;
         public float normalizedTime { get; internal set; }
+        public bool IsName(string name) { return stateName == name; }
     }
 
     public class Animator : Behaviour
@@ -75,8 +77,7 @@ namespace UnityEngine
         public float speed = 1f;
         private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
         private bool playback;
-        /// <summary>The state last played, for the host and tests.</summary>
-        public string currentState { get; private set; }
+        private string currentState;
         private float stateTime;
 
         public void Play(string stateName, int layer, float normalizedTime)
@@ -86,7 +87,7 @@ namespace UnityEngine
         }
         public void PlayInFixedTime(string stateName, int layer, float fixedTime) { Play(stateName, layer, fixedTime); }
         public void StartPlayback() { playback = true; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { normalizedTime = stateTime }; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { stateName = currentState, normalizedTime = stateTime }; }
 
         public void SetBool(string name, bool value) { parameters[name] = value ? 1 : 0; }
         public void SetFloat(string name, float value) { parameters[name] = value; }

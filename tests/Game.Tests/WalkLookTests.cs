@@ -212,7 +212,7 @@ namespace Game.Tests
             UnityHost.RunSeconds(0.5f);
             Assert.True(iconAnim.activeSelf);
             Animator anim = iconAnim.GetComponent<Animator>();
-            Assert.Equal("Base Layer.PostHoldIcon", anim.currentState);
+            Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Base Layer.PostHoldIcon"));
             Assert.Equal(0.5f, anim.GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
             UnityHost.MouseUp(0);
             UnityHost.Step();

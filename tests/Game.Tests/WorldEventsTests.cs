@@ -404,7 +404,7 @@ namespace Game.Tests
                     "_audioS", grunt = Source(root, "Grunt", Clip("deer_grunt", 600), 0.5f), "_audioSLeave", leave = Source(root, "Leave", Clip("deer_leave", 1), 0.5f),
                     "_goPostA", shown[2], "_headjoint", At(deer.gameObject, "Head", B + V(0, 1.5f, 12)).transform);
             });
-            Assert.True(grunt.isPlaying && lid.currentState == null);
+            Assert.True(grunt.isPlaying && !lid.GetCurrentAnimatorStateInfo(0).IsName("DoorHatch"));
 
             Walk(1, 0, () => area.triggerActive);
             Step();
@@ -413,7 +413,7 @@ namespace Game.Tests
 
             Turn(76);
             Step();
-            Assert.True(lid.currentState == "DoorHatch" && lid.GetFloat("Direction") == -1.5f && door.isPlaying);
+            Assert.True(lid.GetCurrentAnimatorStateInfo(0).IsName("DoorHatch") && lid.GetFloat("Direction") == -1.5f && door.isPlaying);
             Until(() => door.clip.name == "door_hatch", 1);
             Assert.False(shown[1].activeSelf);
             Until(() => shown[1].activeSelf, 1);
