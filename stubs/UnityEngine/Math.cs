@@ -257,9 +257,9 @@ namespace UnityEngine
         public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
         public static implicit operator Color32(Color c)
         {
-            return new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
+            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
         }
-        private static byte B(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
+        private static byte ToByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
     }
 
     public struct Mathf

@@ -6,7 +6,6 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 using static Host.Scenes;
-using H = UnityEngine.UnityHost;
 
 namespace Game.Tests
 {
@@ -18,9 +17,9 @@ namespace Game.Tests
         {
             GameScene g = NewGame(extend);
             g.shareButton.onClick.Invoke();
-            Assert.True(H.RunUntil(() => !Player.Posting, 10));
+            Assert.True(UnityHost.RunUntil(() => !Player.Posting, 10));
             g.phoneCloseButton.onClick.Invoke();
-            H.Step();
+            UnityHost.Step();
             return g;
         }
 
@@ -115,30 +114,30 @@ namespace Game.Tests
             GameObject bars = g.canvas.transform.Find("BlackBars").gameObject;
 
             // A press released early keeps the prompt.
-            H.MouseDown(0);
-            H.RunSeconds(0.3f);
-            H.MouseUp(0);
-            H.Step();
+            UnityHost.MouseDown(0);
+            UnityHost.RunSeconds(0.3f);
+            UnityHost.MouseUp(0);
+            UnityHost.Step();
             Assert.True(iconAnim.transform.parent.gameObject.activeSelf);
-            H.MouseDown(0);
-            H.RunSeconds(0.5f);
+            UnityHost.MouseDown(0);
+            UnityHost.RunSeconds(0.5f);
             Assert.True(iconAnim.activeSelf && !cellar.enabled);
-            Assert.True(H.RunUntil(() => cellar.enabled, 0.6f));
-            H.MouseUp(0);
+            Assert.True(UnityHost.RunUntil(() => cellar.enabled, 0.6f));
+            UnityHost.MouseUp(0);
             Assert.False(hatch.activeSelf);
-            H.Step();
+            UnityHost.Step();
             Assert.True(bars.activeSelf && !g.pointer.activeSelf && !g.smallPhone.activeSelf);
             Assert.True(g.gameController.noPause && !g.playerScript.move && !g.player.GetComponent<NavMeshAgent>().enabled);
 
             // From the nearest waypoint (not the two behind), level to the ladder top, where the
             // downstairs sounds start.
             float minZ = 0;
-            Assert.True(H.RunUntil(() => (minZ = Math.Min(minZ, p.position.z)) < -1 || SaveLoadObjs.location == 4, 10));
+            Assert.True(UnityHost.RunUntil(() => (minZ = Math.Min(minZ, p.position.z)) < -1 || SaveLoadObjs.location == 4, 10));
             Assert.True(minZ > -0.01f && Vector3.Distance(p.position, new Vector3(2.5f, 1, 1)) < 0.02f);
             Assert.StartsWith("cutscene_step_grass_", steps.clip.name);
 
-            Assert.True(H.RunUntil(() => cellar == null, 15));
-            H.RunSeconds(0.5f);
+            Assert.True(UnityHost.RunUntil(() => cellar == null, 15));
+            UnityHost.RunSeconds(0.5f);
             Assert.True(Vector3.Distance(p.position, new Vector3(2.5f, -1, 2)) < 0.01f);
             // The view stays on the last target (above the eye) once the look scripts have it back.
             Assert.True(Faces(t03));
@@ -153,10 +152,10 @@ namespace Game.Tests
         {
             GameScene g = Play(BuildCellar);
             cellar.transform.Find("wp9").position = g.player.transform.position;
-            H.MouseDown(0);
-            Assert.True(H.RunUntil(() => cellar.enabled, 1.2f));
-            H.MouseUp(0);
-            Assert.True(H.RunUntil(() => cellar == null, 15));
+            UnityHost.MouseDown(0);
+            Assert.True(UnityHost.RunUntil(() => cellar.enabled, 1.2f));
+            UnityHost.MouseUp(0);
+            Assert.True(UnityHost.RunUntil(() => cellar == null, 15));
             Assert.True(Vector3.Distance(g.player.transform.position, new Vector3(2.5f, -1, 2)) < 0.01f);
             Assert.True(g.playerScript.move && !g.gameController.noPause && SaveLoadObjs.location == 4);
             Assert.Empty(errors);
@@ -182,24 +181,24 @@ namespace Game.Tests
             });
             Transform p = g.player.transform;
 
-            H.SetAxis("Vertical", 1);
-            Assert.True(H.RunUntil(() => block.triggerActive, 5));
-            H.SetAxis("Vertical", 0);
-            H.Step();
+            UnityHost.SetAxis("Vertical", 1);
+            Assert.True(UnityHost.RunUntil(() => block.triggerActive, 5));
+            UnityHost.SetAxis("Vertical", 0);
+            UnityHost.Step();
             Assert.True(g.gameController.noPause);
-            Assert.True(H.RunUntil(() => p.position.z < 0, 2));
+            Assert.True(UnityHost.RunUntil(() => p.position.z < 0, 2));
             Assert.Equal(1f, Alpha(g));
             Assert.Equal(new Vector3(0, 2, -6), p.position);
             Assert.Equal(270f, p.eulerAngles.y, 2);
             Assert.False(block.triggerActive);
 
-            Assert.True(H.RunUntil(() => GameController.phoneOpen && !g.dialogCtrl.typing, 10));
+            Assert.True(UnityHost.RunUntil(() => GameController.phoneOpen && !g.dialogCtrl.typing, 10));
             Assert.False(g.blackScreen.gameObject.activeSelf || g.gameController.noPause);
             Assert.Equal("Street post one", g.composerText01.text);
             g.shareButton.onClick.Invoke();
-            Assert.True(H.RunUntil(() => street.posted && !Player.Posting, 10));
+            Assert.True(UnityHost.RunUntil(() => street.posted && !Player.Posting, 10));
             g.phoneCloseButton.onClick.Invoke();
-            H.Step();
+            UnityHost.Step();
 
             // Control is back, facing the road's end.
             Assert.True(g.playerScript.move && Math.Abs(p.eulerAngles.y - 270) < 0.01f);
@@ -207,10 +206,10 @@ namespace Game.Tests
 
             // After the first note, leaving again opens the next street post.
             note.SetActive(true);
-            H.SetAxis("Horizontal", 1);
-            Assert.True(H.RunUntil(() => block.triggerActive, 10));
-            H.SetAxis("Horizontal", 0);
-            Assert.True(H.RunUntil(() => GameController.phoneOpen && !g.dialogCtrl.typing, 10));
+            UnityHost.SetAxis("Horizontal", 1);
+            Assert.True(UnityHost.RunUntil(() => block.triggerActive, 10));
+            UnityHost.SetAxis("Horizontal", 0);
+            Assert.True(UnityHost.RunUntil(() => GameController.phoneOpen && !g.dialogCtrl.typing, 10));
             Assert.Equal("Street post two", g.composerText01.text);
             Assert.Empty(errors);
         }
@@ -238,11 +237,11 @@ namespace Game.Tests
             float volume = g.notificationSound.volume;
 
             garden.SetActive(true);
-            Assert.True(H.RunUntil(() => dig.isPlaying, 3));
+            Assert.True(UnityHost.RunUntil(() => dig.isPlaying, 3));
             Assert.Equal(1f, Alpha(g));
             Assert.True(g.notificationSound.volume == 0 && g.gameController.noPause);
-            Assert.True(H.RunUntil(() => garden == null, 15));
-            H.Step();
+            Assert.True(UnityHost.RunUntil(() => garden == null, 15));
+            UnityHost.Step();
             Assert.Equal(new Vector3(17.521f, 0.32f, 26.695f), p.position);
             Assert.Equal(45f, p.eulerAngles.y, 1);
             Assert.True(Faces(key.transform));
@@ -251,9 +250,9 @@ namespace Game.Tests
             Assert.True(g.notificationSound.volume == volume && g.playerScript.move && !g.gameController.noPause);
 
             tree.SetActive(true);
-            Assert.True(H.RunUntil(() => saw.isPlaying, 3));
-            Assert.True(H.RunUntil(() => tree == null, 15));
-            H.Step();
+            Assert.True(UnityHost.RunUntil(() => saw.isPlaying, 3));
+            Assert.True(UnityHost.RunUntil(() => tree == null, 15));
+            UnityHost.Step();
             Assert.Equal(new Vector3(-19.5f, 2, 25), p.position);
             Assert.Equal(280f, p.eulerAngles.y, 1);
             Assert.True(SaveLoadObjs.time == 2 && g.skydomeCtrl.timeOfTheDay == 23 && g.plotSteps.sawedTree);
@@ -307,9 +306,9 @@ namespace Game.Tests
             steps.SetActive(true);
             Assert.Contains(logs, l => l.Contains("ENABLED") && l.EndsWith(" Log"));
             Assert.True(step("PopOnEnable").localScale.x < 1);
-            H.Step();
+            UnityHost.Step();
             Assert.True(step("Pop").localScale.x < 1);
-            H.Step();
+            UnityHost.Step();
             Assert.True(!hide.activeSelf && show.activeSelf && step("ShowAndHide") == null);
             Assert.True(victim == null && !step("Destroy").GetComponent<DestroyObjects>().enabled);
             Assert.Equal(new Vector3(3, 0, 7), boat.position);
@@ -321,13 +320,13 @@ namespace Game.Tests
             Assert.True(step("Plot") == null && pages.pageToShow == 1 && !step("LookUi").GetComponent<UpdateLookUi>().enabled);
 
             // The hatch's sound within half a second, from the hatch; the sources a second later.
-            Assert.True(H.RunUntil(() => door.isPlaying, 0.6f));
+            Assert.True(UnityHost.RunUntil(() => door.isPlaying, 0.6f));
             Assert.Equal("door_hatch", door.clip.name);
-            H.Step();
+            UnityHost.Step();
             Assert.Equal(hatchDoor.transform.position, door.transform.position);
             Assert.False(music.isPlaying);
-            Assert.True(H.RunUntil(() => music.isPlaying, 1.1f));
-            H.Step();
+            Assert.True(UnityHost.RunUntil(() => music.isPlaying, 1.1f));
+            UnityHost.Step();
             Assert.False(step("Play").GetComponent<PlayAudioSource>().enabled);
             Assert.True(step("Pop").localScale.x == 1 && step("PopOnEnable").localScale.x == 1);
 

@@ -10,9 +10,10 @@ namespace Game.Tests
     /// <summary>The magpie, Nix, Nakki and the small events, driven by walking and looking.</summary>
     public class WorldEventsTests : GameTest
     {
-        private static readonly Vector3 B = new Vector3(30, 0, 0);
+        /// <summary>Clear of the scene's own objects: the Nix and small-event tests stand here.</summary>
+        private static readonly Vector3 Away = new Vector3(30, 0, 0);
         private GameObject root, posts, bird, pic, txt, nakki;
-        private GameObject[] trig, mp;
+        private GameObject[] trig, magpiePosts;
         private AudioSource talk;
         private FollowMagpie follow;
         private Transform[] nix;
@@ -20,7 +21,7 @@ namespace Game.Tests
 
         private static Vector3 V(float x, float y, float z) { return new Vector3(x, y, z); }
 
-        private static void W(object target, params object[] fields)
+        private static void Wire(object target, params object[] fields)
         {
             for (int i = 0; i < fields.Length; i += 2) Set(target, (string)fields[i], fields[i + 1]);
         }
@@ -119,15 +120,15 @@ namespace Game.Tests
             root.AddComponent<CheckIfLooking>().goToLook = bird;
             follow = root.AddComponent<FollowMagpie>();
             sound.asTalk = talk = Source(bird, "Talk", Clip("magpie_talk", 0.5f), 0.6f);
-            W(sound, "asFly", Source(bird, "Fly", null, 0.5f), "fly", Clips("magpie_wing", 2, 0.2f), "magpieScript", magpie);
-            W(magpie, "MagpieSound", sound, "_goMagpie", bird, "_goKey", Child(root, "Key"));
+            Wire(sound, "asFly", Source(bird, "Fly", null, 0.5f), "fly", Clips("magpie_wing", 2, 0.2f), "magpieScript", magpie);
+            Wire(magpie, "MagpieSound", sound, "_goMagpie", bird, "_goKey", Child(root, "Key"));
 
             GameObject bars = UIChild(g.canvas, "BlackBars");
             BlackBars blackBars = bars.AddComponent<BlackBars>();
-            W(blackBars, "_rt1", UIChild(bars, "Top").GetComponent<RectTransform>(), "_rt2", UIChild(bars, "Bottom").GetComponent<RectTransform>(),
+            Wire(blackBars, "_rt1", UIChild(bars, "Top").GetComponent<RectTransform>(), "_rt2", UIChild(bars, "Bottom").GetComponent<RectTransform>(),
                 "goPointer", g.pointer, "goPhoneIcon", g.smallPhone);
             bars.SetActive(false);
-            W(follow, "_blackBars", blackBars, "_traMagpie", bird.transform);
+            Wire(follow, "_blackBars", blackBars, "_traMagpie", bird.transform);
 
             // Stops along +z: floor, wooden bar, front, middle, back yard; each path lands the bird ahead of the next.
             string[] trigs = { "_goTrigFloor", "_goTrigWoodenBar", "_goTrigFrontYard", "_goTrigMiddleYard", "_goTrigBackYard" };
@@ -142,28 +143,28 @@ namespace Game.Tests
                 GameObject path = Child(root, "Path" + i);
                 Transform[] wp = Array.ConvertAll(wps[i], p => At(path, "wp", p).transform);
                 foreach (Transform t in wp) t.gameObject.AddComponent<MeshRenderer>();
-                W(path.AddComponent<FlyPath>(), "wp", wp, "_magpie", bird, "MagpieSound", sound);
+                Wire(path.AddComponent<FlyPath>(), "wp", wp, "_magpie", bird, "MagpieSound", sound);
                 path.SetActive(false);
-                W(magpie, trigs[i], trig[i], paths[i], path);
+                Wire(magpie, trigs[i], trig[i], paths[i], path);
             }
             Set(magpie, "trig1stIndoorSound", trig[0].GetComponent<Trigger>());
 
             // The indoor photo (its composer moves to z 13 at the first take-off), two outdoor photos at z 26, two texts.
             Magpie_PostedUpdateBool indoors = OnPost<Magpie_PostedUpdateBool>("PostedIndoors");
             Set(indoors, "_magpieScript", magpie);
-            mp = new GameObject[5];
-            mp[0] = Spot("Post01", "post02_01", "tag_pic", Vector3.zero, indoors);
-            mp[0].transform.position = V(-2.23f, 0.7f, 10.15f);
-            mp[0].SetActive(true);
+            magpiePosts = new GameObject[5];
+            magpiePosts[0] = Spot("Post01", "post02_01", "tag_pic", Vector3.zero, indoors);
+            magpiePosts[0].transform.position = V(-2.23f, 0.7f, 10.15f);
+            magpiePosts[0].SetActive(true);
             string[] fields = { "_goPost01", "_goPost02After01", "_goPost02No01", "_goPost02After01txt", "_goPost02No01txt" };
             for (int i = 1; i < 5; i++)
             {
                 Magpie_PostedUpdateBool outdoors = OnPost<Magpie_PostedUpdateBool>("PostedOutdoors" + i);
-                W(outdoors, "_indoors", false, "_txt", i > 2, "_magpieScript", magpie);
-                mp[i] = Spot(fields[i], i > 2 ? "post02_03" : "post02_02", i > 2 ? null : "tag_pic", V(0, 1.7f, 26), outdoors);
-                mp[i].SetActive(i > 2);
+                Wire(outdoors, "_indoors", false, "_txt", i > 2, "_magpieScript", magpie);
+                magpiePosts[i] = Spot(fields[i], i > 2 ? "post02_03" : "post02_02", i > 2 ? null : "tag_pic", V(0, 1.7f, 26), outdoors);
+                magpiePosts[i].SetActive(i > 2);
             }
-            for (int i = 0; i < 5; i++) Set(magpie, fields[i], mp[i]);
+            for (int i = 0; i < 5; i++) Set(magpie, fields[i], magpiePosts[i]);
         }
 
         private bool In(int stop) { return trig[stop].GetComponent<Trigger>().triggerActive; }
@@ -194,15 +195,15 @@ namespace Game.Tests
             Assert.True(!trig[1].activeSelf && follow.looking && !g.lookX.enabled && !g.pointer.activeSelf);
             Until(() => !follow.looking, 5);
             Assert.True(g.lookX.enabled && g.pointer.activeSelf);
-            Assert.True(mp[2] == null && mp[4] == null);
+            Assert.True(magpiePosts[2] == null && magpiePosts[4] == null);
 
             Enter(2);
             Enter(3);
-            Until(() => mp[1].activeSelf, 10);
+            Until(() => magpiePosts[1].activeSelf, 10);
             Enter(4);
             Until(() => GameController.phoneOpen && !g.dialogCtrl.typing, 10);
-            Assert.True(mp[1] == null);
-            Assert.Same(mp[3].transform.GetChild(0).GetComponent<PostComposite>(), Player.currentPostComp);
+            Assert.True(magpiePosts[1] == null);
+            Assert.Same(magpiePosts[3].transform.GetChild(0).GetComponent<PostComposite>(), Player.currentPostComp);
             Share(g);
             Assert.True(g.plotSteps.magpiePost02After01 && g.plotSteps.magpiePost02txt && !g.plotSteps.magpiePost02No01);
             Until(() => !root.activeSelf, 15);
@@ -215,15 +216,15 @@ namespace Game.Tests
             GameScene g = Play(BuildMagpie);
             Enter(0);
             Until(() => trig[1].activeSelf, 5);
-            Assert.True(mp[0].transform.GetChild(0).gameObject.activeSelf);
+            Assert.True(magpiePosts[0].transform.GetChild(0).gameObject.activeSelf);
             Enter(1);
-            Until(() => mp[0] == null && !follow.looking, 5);
+            Until(() => magpiePosts[0] == null && !follow.looking, 5);
             Enter(2);
             Enter(3);
-            Until(() => mp[2].activeSelf, 10);
+            Until(() => magpiePosts[2].activeSelf, 10);
             PostAimed(g);
             Assert.True(g.plotSteps.magpiePost02No01 && !g.plotSteps.magpiePost01 && !g.plotSteps.magpiePost02txt);
-            Assert.True(mp[4] == null && !trig[4].activeSelf);
+            Assert.True(magpiePosts[4] == null && !trig[4].activeSelf);
             Until(() => !root.activeSelf, 15);
             Assert.Empty(errors);
         }
@@ -234,28 +235,28 @@ namespace Game.Tests
 
         private void BuildNix(GameScene g)
         {
-            g.player.transform.position = B + V(0, 1, 0);
+            g.player.transform.position = Away + V(0, 1, 0);
             root = Root(g.roots, "Nix", false);
             posts = Root(g.roots, "StoryPosts", false);
-            nix = new[] { At(root, "Nix01", B + V(0, 1, 9)).transform, At(root, "Nix02", B + V(0, 1, -10)).transform };
+            nix = new[] { At(root, "Nix01", Away + V(0, 1, 9)).transform, At(root, "Nix02", Away + V(0, 1, -10)).transform };
             Transform[] heads = Array.ConvertAll(nix, n => At(n.gameObject, "Head", n.position + Vector3.up * 0.7f).transform);
-            kitchen = Box(root, "Kitchen", B + V(0, 1, 4), V(20, 2, 1));
+            kitchen = Box(root, "Kitchen", Away + V(0, 1, 4), V(20, 2, 1));
             PostedNix01 picDone = OnPost<PostedNix01>("PostedPic"), txtDone = OnPost<PostedNix01>("PostedTxt");
-            pic = Spot("PostPic", "post02_04", "tag_pic", B + V(0, 1.7f, -6), picDone);
-            txt = Spot("PostTxt", "post02_05", "tag_write", B + V(0, 1.7f, -6), txtDone);
+            pic = Spot("PostPic", "post02_04", "tag_pic", Away + V(0, 1.7f, -6), picDone);
+            txt = Spot("PostTxt", "post02_05", "tag_write", Away + V(0, 1.7f, -6), txtDone);
             Set(picDone, "goToDestroy", new[] { txt });
             Set(txtDone, "goToDestroy", new[] { pic });
             txtDone.pic = false;
 
             root.AddComponent<CheckIfLooking>();
-            W(root.AddComponent<NixFirstTime>(), "_tNix", nix, "_headjoint", heads, "_animSide", nix[0].gameObject.AddComponent<Animator>(),
+            Wire(root.AddComponent<NixFirstTime>(), "_tNix", nix, "_headjoint", heads, "_animSide", nix[0].gameObject.AddComponent<Animator>(),
                 "_tKitchen", kitchen, "_tPlayer", g.player.transform, "_goPostPic", pic, "_goPostTxt", txt,
                 "_psNix01", new[] { pic.transform.GetChild(0).GetComponent<PostComposite>(), txt.transform.GetChild(0).GetComponent<PostComposite>() },
                 "_goSaveIfNoPosts", Child(root, "SaveIfNoPosts"));
 
             // Walking past without posting: an area to the right, under its own parent.
-            missed = Box(Child(root, "Missed"), "Trigger", B + V(6, 1, 3), V(1, 2, 4));
-            W(missed.gameObject.AddComponent<RemoveNixAndPost>(), "_goNix", nix[1].gameObject, "_goPostpic", pic, "_goPosttxt", txt, "_plotSteps", g.plotSteps);
+            missed = Box(Child(root, "Missed"), "Trigger", Away + V(6, 1, 3), V(1, 2, 4));
+            Wire(missed.gameObject.AddComponent<RemoveNixAndPost>(), "_goNix", nix[1].gameObject, "_goPostpic", pic, "_goPosttxt", txt, "_plotSteps", g.plotSteps);
         }
 
         /// <summary>Into the kitchen looking at Nix: it steps aside and goes, and comes back behind the player.</summary>
@@ -380,29 +381,29 @@ namespace Game.Tests
             GameObject[] shown = new GameObject[3];
             Play(g =>
             {
-                g.player.transform.position = B + V(0, 1, 0);
+                g.player.transform.position = Away + V(0, 1, 0);
                 root = Root(g.roots, "Events", false);
                 for (int i = 0; i < 3; i++) (shown[i] = Child(root, "Post" + i)).SetActive(i == 2);
 
                 // The clock's area ahead, the hatch to the right, the deer further ahead.
-                area = Box(root, "Clock", B + V(0, 1, 3), V(4, 2, 1));
-                W(area.gameObject.AddComponent<CockooAction>(), "_animOn", on = Child(root, "On").AddComponent<Animator>(),
+                area = Box(root, "Clock", Away + V(0, 1, 3), V(4, 2, 1));
+                Wire(area.gameObject.AddComponent<CockooAction>(), "_animOn", on = Child(root, "On").AddComponent<Animator>(),
                     "_animOff", off = Child(root, "Off").AddComponent<Animator>(), "_animOff2", Child(root, "Off2").AddComponent<Animator>(),
                     "_asOff", tick = Source(root, "Tick", Clip("clock_tick", 600), 0.5f), "_as", cuckoo = Source(root, "Cuckoo", Clip("clock_cuckoo", 2), 0.5f),
                     "_goPostGrp", shown[0]);
                 on.enabled = false;
 
-                lid = At(root, "Lid", B + V(8, 1, 4)).AddComponent<Animator>();
+                lid = At(root, "Lid", Away + V(8, 1, 4)).AddComponent<Animator>();
                 CheckIfLooking look = root.AddComponent<CheckIfLooking>();
                 look.goToLook = lid.gameObject;
                 DoorMoveAudio audio = g.audioManager.transform.Find("DoorOpen").GetComponent<DoorMoveAudio>();
                 door = audio.GetComponent<AudioSource>();
-                W(root.AddComponent<CloseHatch>(), "_goPostToActivate", shown[1], "_audio", audio, "_animtor", lid, "ifLooking", look);
+                Wire(root.AddComponent<CloseHatch>(), "_goPostToActivate", shown[1], "_audio", audio, "_animtor", lid, "ifLooking", look);
 
-                deer = At(root, "Deer", B + V(0, 0, 12)).AddComponent<Animator>();
-                W(Box(root, "Trigger", B + V(0, 1, 9), V(4, 2, 1)).gameObject.AddComponent<DearJumpsAway>(), "_anim", deer, "_goDeerGrp", root,
+                deer = At(root, "Deer", Away + V(0, 0, 12)).AddComponent<Animator>();
+                Wire(Box(root, "Trigger", Away + V(0, 1, 9), V(4, 2, 1)).gameObject.AddComponent<DearJumpsAway>(), "_anim", deer, "_goDeerGrp", root,
                     "_audioS", grunt = Source(root, "Grunt", Clip("deer_grunt", 600), 0.5f), "_audioSLeave", leave = Source(root, "Leave", Clip("deer_leave", 1), 0.5f),
-                    "_goPostA", shown[2], "_headjoint", At(deer.gameObject, "Head", B + V(0, 1.5f, 12)).transform);
+                    "_goPostA", shown[2], "_headjoint", At(deer.gameObject, "Head", Away + V(0, 1.5f, 12)).transform);
             });
             Assert.True(grunt.isPlaying && !lid.GetCurrentAnimatorStateInfo(0).IsName("DoorHatch"));
 
